@@ -1,0 +1,13 @@
+namespace QuaraVel.Core.Entities
+{
+    /// <summary>
+    /// Value kind of a feature.
+    /// </summary>
+    public enum FeatureType
+    {
+        Alphanumeric,
+        Logic,
+        Numeric,
+        Range
+    }
+}

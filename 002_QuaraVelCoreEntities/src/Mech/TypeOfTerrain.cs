@@ -1,0 +1,11 @@
+namespace QuaraVel.Core.Entities.Mech
+{
+    /// <summary>
+    /// Terrain category of the line route.
+    /// </summary>
+    public enum TypeOfTerrain
+    {
+        Populated,
+        Unpopulated
+    }
+}

@@ -1,0 +1,10 @@
+namespace QuaraVel.Application.UserInterface
+{
+    /// <summary>
+    /// Single entry point that starts editing the user database.
+    /// </summary>
+    public interface IEditUserDBCommand
+    {
+        void Run();
+    }
+}
