@@ -5,7 +5,7 @@ namespace QuaraVel.Core.Entities
 {
     public class BomRowDTO : BaseNotifyPropertyChanged
     {
-        public Styles Style { get; set; } = Styles.Data;
+        public RowStyle Style { get; set; } = RowStyle.Data;
         private string number = string.Empty;
         public string Number
         {
@@ -84,13 +84,6 @@ namespace QuaraVel.Core.Entities
             if (indexOfSpace == -1 || indexOfSecondQuotes == -1 || indexOfSpace >= indexOfSecondQuotes) return string.Empty;
 
             return this.CurrencyFormat.Substring(indexOfSpace + 1, indexOfSecondQuotes - indexOfSpace);
-        }
-
-        public enum Styles
-        {
-            H1,
-            H2,
-            Data
         }
     }
 }

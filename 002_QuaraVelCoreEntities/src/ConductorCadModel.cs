@@ -12,7 +12,7 @@ namespace QuaraVel.Core.Entities
     /// </summary>
     public class ConductorCadModel : ISavableToCAD, IQuaraVelCadObject
     {
-        public GeneralObjectType GeneralObjectType { get { return GeneralObjectType.Conductor; } }
+        public SLGeneralType GeneralObjectType { get { return SLGeneralType.Conductor; } }
         public string Handle { get; set; }
         public string Name { get; set; }
         public string ObjectType { get; set; }

@@ -34,6 +34,10 @@ namespace QuaraVel.Core.Entities
             }
         }
 
+        public string Id { get => ID_element; set => ID_element = value; }
+
+        public bool UseInLop { get; set; }
+
         /// <summary>
         /// Gets/sets for LongName.
         /// </summary>
@@ -170,7 +174,7 @@ namespace QuaraVel.Core.Entities
         public string UserUnit { get; set; }
 
         /// <summary>
-        /// Gets for Unit.
+        /// Gets for Unit; setting it sets DefaultUnit.
         /// </summary>
         public string Unit
         {
@@ -180,6 +184,7 @@ namespace QuaraVel.Core.Entities
                 // overrides DefaultUnit, while a null UserUnit falls back to it.
                 return UserUnit ?? DefaultUnit;
             }
+            set { DefaultUnit = value; }
         }
 
         /// <summary>
@@ -241,6 +246,8 @@ namespace QuaraVel.Core.Entities
                 OnPropertyChanged("Quantity");
             }
         }
+
+        public bool IsOn { get; set; } = true;
 
         /// <summary>
         /// Gets/sets for IsUserWork.

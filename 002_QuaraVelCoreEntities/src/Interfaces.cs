@@ -12,7 +12,12 @@ namespace QuaraVel.Core.Entities
     public enum LocalizationType
     {
         ByLanguage,
-        ByLocation
+        ByLocation,
+        Lang = ByLanguage,
+        Location = ByLocation,
+        Default = ByLanguage,
+        Table,
+        ZeroOne
     }
 
     /// <summary>
@@ -46,6 +51,8 @@ namespace QuaraVel.Core.Entities
         string ConfigurationFilePath { get; }
         string ResourcesFolder { get; }
         string MainDbFilePath { get; }
+        string MainDbFolder { get; }
+        string MainZipDbFilePath { get; }
         string DefaultUserDbFileName { get; }
         string DefaultUserDbFilePath { get; }
         string DefaultBlocksFileName { get; }
@@ -91,7 +98,7 @@ namespace QuaraVel.Core.Entities
     
     public interface IQuaraVelCadObject
     {
-        GeneralObjectType GeneralObjectType { get; }
+        SLGeneralType GeneralObjectType { get; }
         string ObjectType { get; set; }
     }
 

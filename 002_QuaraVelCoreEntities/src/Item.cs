@@ -133,7 +133,10 @@ namespace QuaraVel.Core.Entities
 
     public class FolderParts : Item { }
 
-    public class FolderMainDBParts : FolderParts { }
+    public class FolderMainDBParts : FolderParts
+    {
+        public int? ParentId { get; set; }
+    }
 
     public class FolderUserParts : Item { }
 
@@ -143,6 +146,8 @@ namespace QuaraVel.Core.Entities
     }
 
     public class FolderUserWorks : FolderWorks { }
+
+    public class FolderMainWorks : FolderWorks { }
 
     public class TypeOfObject
     {

@@ -13,6 +13,7 @@ namespace QuaraVel.Core.Entities
         public int Id_default_heading { get; set; }
         public int Id_group { get; set; }
         public string ID_element { get; set; }
+        public string Id { get => ID_element; set => ID_element = value; }
         public string LongName { get; set; }
         public string Code { get; set; }
         public string Supplier { get; set; }

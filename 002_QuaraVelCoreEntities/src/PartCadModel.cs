@@ -9,6 +9,7 @@ namespace QuaraVel.Core.Entities
         /// </summary>
         public bool IsOn { get; set; } = true;
         public string Comment { get; set; }
+        public string Formula { get; set; } = string.Empty;
 
         public object Clone()
         {

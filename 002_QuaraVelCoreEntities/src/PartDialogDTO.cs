@@ -13,6 +13,7 @@ namespace QuaraVel.Core.Entities
         public String LongName { get; set; }
         public String Code { get; set; }
         public String Supplier { get; set; }
+        public String Manufacturer { get => Supplier; set => Supplier = value; }
         public String Unit { get; set; }
         public double Weight { get; set; }
         public Boolean LongNameTranslationMissed { get; set; }

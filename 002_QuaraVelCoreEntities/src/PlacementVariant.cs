@@ -3,7 +3,6 @@ using System.Text;
 using QuaraVel.Resources;
 using System.ComponentModel;
 using System.Xml.Serialization;
-using QuaraVel.Collections;
 
 namespace QuaraVel.Core.Entities
 {

@@ -4,7 +4,6 @@ using QuaraVel.Resources;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using System.IO;
-using QuaraVel.Collections;
 using QuaraVel.Core.Entities;
 
 namespace QuaraVel.Core.Entities
@@ -156,6 +155,14 @@ namespace QuaraVel.Core.Entities
         /// Округлять до десятых длину кабеля в ведомости.
         /// </summary>
         public int ReportRoundingMode { get; set; }
+        /// <summary>
+        /// Rounding of the span lengths on the line scheme, as ConductorRoundingMode.
+        /// </summary>
+        public int SchemeSpanRoundingMode { get; set; }
+        public bool SchemePrintSpanLengths { get; set; }
+        public bool SchemePrintPoleNames { get; set; }
+        public bool LoggerIsOn { get; set; }
+        public bool IsDarkTheme { get; set; }
         /// <summary>
         /// Выводить комментарии в комментарии в спецификации.
         /// </summary>

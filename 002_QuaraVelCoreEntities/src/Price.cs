@@ -1,5 +1,4 @@
 using System;
-using QuaraVel.Collections;
 
 namespace QuaraVel.Core.Entities
 {

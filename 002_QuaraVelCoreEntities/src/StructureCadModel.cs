@@ -11,7 +11,7 @@ namespace QuaraVel.Core.Entities
     /// </summary>
     public class StructureCadModel : ISavableToCAD, IQuaraVelCadObject
     {
-        public GeneralObjectType GeneralObjectType { get { return GeneralObjectType.Structure; } }
+        public SLGeneralType GeneralObjectType { get { return SLGeneralType.Structure; } }
         public string Handle { get; set; }
         public string BlockName { get; set; }
         public double? BlockRotation { get; set; }
@@ -37,6 +37,7 @@ namespace QuaraVel.Core.Entities
         public bool OverrideDescription { get; set; }
         public bool OverrideProject { get; set; }
         public bool OverrideDrawing { get; set; }
+        public string HeadingUserValue { get; set; } = string.Empty;
         #endregion
 
         public List<PartCadModel> Parts { get; set; }

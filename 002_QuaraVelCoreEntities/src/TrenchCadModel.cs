@@ -11,7 +11,7 @@ namespace QuaraVel.Core.Entities
     /// </summary>
     public class TrenchCadModel : ISavableToCAD, IQuaraVelCadObject
     {
-        public GeneralObjectType GeneralObjectType => GeneralObjectType.Trench;
+        public SLGeneralType GeneralObjectType => SLGeneralType.Trench;
         public string Handle { get; set; }
         public string ObjectType { get; set; } = "trench";
         public string Name { get; set; }

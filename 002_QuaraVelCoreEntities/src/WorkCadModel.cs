@@ -4,6 +4,8 @@ namespace QuaraVel.Core.Entities
     {
         public string Id { get; set; }
         public double Quantity { get; set; }
+        public string Formula { get; set; } = string.Empty;
+        public bool IsOn { get; set; } = true;
 
         /// <summary>
         /// Equality by Id and exact Quantity; Object.Equals and GetHashCode are not overridden, so

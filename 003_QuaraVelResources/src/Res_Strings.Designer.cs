@@ -397,6 +397,12 @@ namespace QuaraVel.Resources {
             }
         }
         
+        public static string btn_Cancel {
+            get {
+                return ResourceManager.GetString("btn_Cancel", resourceCulture);
+            }
+        }
+        
         public static string btn_ChangeBlock_text {
             get {
                 return ResourceManager.GetString("btn_ChangeBlock_text", resourceCulture);
@@ -424,6 +430,12 @@ namespace QuaraVel.Resources {
         public static string btn_dwg_tooltip {
             get {
                 return ResourceManager.GetString("btn_dwg_tooltip", resourceCulture);
+            }
+        }
+        
+        public static string btn_Ok {
+            get {
+                return ResourceManager.GetString("btn_Ok", resourceCulture);
             }
         }
         
@@ -793,6 +805,12 @@ namespace QuaraVel.Resources {
             }
         }
         
+        public static string cr_at67_gusty_wind {
+            get {
+                return ResourceManager.GetString("cr_at67_gusty_wind", resourceCulture);
+            }
+        }
+        
         public static string cr_BottomWireMarks {
             get {
                 return ResourceManager.GetString("cr_BottomWireMarks", resourceCulture);
@@ -802,6 +820,12 @@ namespace QuaraVel.Resources {
         public static string cr_clearance {
             get {
                 return ResourceManager.GetString("cr_clearance", resourceCulture);
+            }
+        }
+        
+        public static string cr_clearance_tooltip {
+            get {
+                return ResourceManager.GetString("cr_clearance_tooltip", resourceCulture);
             }
         }
         
@@ -844,6 +868,12 @@ namespace QuaraVel.Resources {
         public static string cr_invalidInput {
             get {
                 return ResourceManager.GetString("cr_invalidInput", resourceCulture);
+            }
+        }
+        
+        public static string cr_middleSag_tooltip {
+            get {
+                return ResourceManager.GetString("cr_middleSag_tooltip", resourceCulture);
             }
         }
         
@@ -931,6 +961,30 @@ namespace QuaraVel.Resources {
             }
         }
         
+        public static string cr_wireDeflect {
+            get {
+                return ResourceManager.GetString("cr_wireDeflect", resourceCulture);
+            }
+        }
+        
+        public static string cr_wireHeigth1_tooltip {
+            get {
+                return ResourceManager.GetString("cr_wireHeigth1_tooltip", resourceCulture);
+            }
+        }
+        
+        public static string cr_wireHeigth2_tooltip {
+            get {
+                return ResourceManager.GetString("cr_wireHeigth2_tooltip", resourceCulture);
+            }
+        }
+        
+        public static string crossing_numberLbl {
+            get {
+                return ResourceManager.GetString("crossing_numberLbl", resourceCulture);
+            }
+        }
+        
         public static string dataSuccessfullyDeleted {
             get {
                 return ResourceManager.GetString("dataSuccessfullyDeleted", resourceCulture);
@@ -982,6 +1036,12 @@ namespace QuaraVel.Resources {
         public static string displayingParts {
             get {
                 return ResourceManager.GetString("displayingParts", resourceCulture);
+            }
+        }
+        
+        public static string distance_to_pole1_m {
+            get {
+                return ResourceManager.GetString("distance_to_pole1_m", resourceCulture);
             }
         }
         
@@ -1207,6 +1267,48 @@ namespace QuaraVel.Resources {
             }
         }
         
+        public static string ed_mline_Bottom {
+            get {
+                return ResourceManager.GetString("ed_mline_Bottom", resourceCulture);
+            }
+        }
+        
+        public static string ed_mline_Center {
+            get {
+                return ResourceManager.GetString("ed_mline_Center", resourceCulture);
+            }
+        }
+        
+        public static string ed_mline_Justification {
+            get {
+                return ResourceManager.GetString("ed_mline_Justification", resourceCulture);
+            }
+        }
+        
+        public static string ed_mline_Message {
+            get {
+                return ResourceManager.GetString("ed_mline_Message", resourceCulture);
+            }
+        }
+        
+        public static string ed_mline_Scale {
+            get {
+                return ResourceManager.GetString("ed_mline_Scale", resourceCulture);
+            }
+        }
+        
+        public static string ed_mline_Style {
+            get {
+                return ResourceManager.GetString("ed_mline_Style", resourceCulture);
+            }
+        }
+        
+        public static string ed_mline_Top {
+            get {
+                return ResourceManager.GetString("ed_mline_Top", resourceCulture);
+            }
+        }
+        
         public static string ed_NextPoint {
             get {
                 return ResourceManager.GetString("ed_NextPoint", resourceCulture);
@@ -1375,6 +1477,12 @@ namespace QuaraVel.Resources {
             }
         }
         
+        public static string err_WrongFolder {
+            get {
+                return ResourceManager.GetString("err_WrongFolder", resourceCulture);
+            }
+        }
+        
         public static string Error {
             get {
                 return ResourceManager.GetString("Error", resourceCulture);
@@ -1486,6 +1594,12 @@ namespace QuaraVel.Resources {
         public static string groupBox3_Text {
             get {
                 return ResourceManager.GetString("groupBox3_Text", resourceCulture);
+            }
+        }
+        
+        public static string height_above_sea {
+            get {
+                return ResourceManager.GetString("height_above_sea", resourceCulture);
             }
         }
         
@@ -1750,6 +1864,12 @@ namespace QuaraVel.Resources {
         public static string lopComm {
             get {
                 return ResourceManager.GetString("lopComm", resourceCulture);
+            }
+        }
+        
+        public static string may_not_conform_PUE_6_2_12 {
+            get {
+                return ResourceManager.GetString("may_not_conform_PUE_6_2_12", resourceCulture);
             }
         }
         
@@ -2107,6 +2227,12 @@ namespace QuaraVel.Resources {
             }
         }
         
+        public static string object_z {
+            get {
+                return ResourceManager.GetString("object_z", resourceCulture);
+            }
+        }
+        
         public static string palette_assemblies {
             get {
                 return ResourceManager.GetString("palette_assemblies", resourceCulture);
@@ -2137,6 +2263,18 @@ namespace QuaraVel.Resources {
             }
         }
         
+        public static string parts_copySuccess {
+            get {
+                return ResourceManager.GetString("parts_copySuccess", resourceCulture);
+            }
+        }
+        
+        public static string parts_copyWarning {
+            get {
+                return ResourceManager.GetString("parts_copyWarning", resourceCulture);
+            }
+        }
+        
         public static string partsSelectionTitle {
             get {
                 return ResourceManager.GetString("partsSelectionTitle", resourceCulture);
@@ -2146,6 +2284,42 @@ namespace QuaraVel.Resources {
         public static string PleaseEnterAName {
             get {
                 return ResourceManager.GetString("PleaseEnterAName", resourceCulture);
+            }
+        }
+        
+        public static string pole1_number {
+            get {
+                return ResourceManager.GetString("pole1_number", resourceCulture);
+            }
+        }
+        
+        public static string pole1_ToolTip {
+            get {
+                return ResourceManager.GetString("pole1_ToolTip", resourceCulture);
+            }
+        }
+        
+        public static string pole1_z {
+            get {
+                return ResourceManager.GetString("pole1_z", resourceCulture);
+            }
+        }
+        
+        public static string pole2_number {
+            get {
+                return ResourceManager.GetString("pole2_number", resourceCulture);
+            }
+        }
+        
+        public static string pole2_ToolTip {
+            get {
+                return ResourceManager.GetString("pole2_ToolTip", resourceCulture);
+            }
+        }
+        
+        public static string pole2_z {
+            get {
+                return ResourceManager.GetString("pole2_z", resourceCulture);
             }
         }
         
@@ -2233,6 +2407,12 @@ namespace QuaraVel.Resources {
             }
         }
         
+        public static string sag_defl {
+            get {
+                return ResourceManager.GetString("sag_defl", resourceCulture);
+            }
+        }
+        
         public static string save {
             get {
                 return ResourceManager.GetString("save", resourceCulture);
@@ -2254,6 +2434,12 @@ namespace QuaraVel.Resources {
         public static string sc_FailedToMap {
             get {
                 return ResourceManager.GetString("sc_FailedToMap", resourceCulture);
+            }
+        }
+        
+        public static string sc_MapWarning {
+            get {
+                return ResourceManager.GetString("sc_MapWarning", resourceCulture);
             }
         }
         
@@ -2893,6 +3079,12 @@ namespace QuaraVel.Resources {
             }
         }
         
+        public static string spanLength {
+            get {
+                return ResourceManager.GetString("spanLength", resourceCulture);
+            }
+        }
+        
         public static string successfullyAddedToFavorites {
             get {
                 return ResourceManager.GetString("successfullyAddedToFavorites", resourceCulture);
@@ -3166,6 +3358,24 @@ namespace QuaraVel.Resources {
         public static string Warning {
             get {
                 return ResourceManager.GetString("Warning", resourceCulture);
+            }
+        }
+        
+        public static string wire_Z_onPole1Lbl {
+            get {
+                return ResourceManager.GetString("wire_Z_onPole1Lbl", resourceCulture);
+            }
+        }
+        
+        public static string wire_Z_onPole2Lbl {
+            get {
+                return ResourceManager.GetString("wire_Z_onPole2Lbl", resourceCulture);
+            }
+        }
+        
+        public static string wnd_title {
+            get {
+                return ResourceManager.GetString("wnd_title", resourceCulture);
             }
         }
         

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Reflection;
 using System.Windows.Forms;
-using QuaraVel.Application.Resources;
+using QuaraVel.Resources;
 using QuaraVel.Application.UserInterface.Components;
 
 namespace QuaraVel.Application.UserInterface

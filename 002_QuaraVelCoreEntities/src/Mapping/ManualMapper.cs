@@ -2,10 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UserDB = QuaraVel.Core.Entities.Models.UserDB;
-using MainDB = QuaraVel.Core.Entities.Models.MainDB;
 
 namespace QuaraVel.Core.Entities.Mapping
 {
+    using MainDB = QuaraVel.Core.Entities.Models.MainDB; // inside the namespace, so the class Core.Entities.MainDB does not hide it
     /// <summary>
     /// Hand-written mapper: every supported source/destination pair is an explicit branch in
     /// MapInternal, and any other pair throws InvalidOperationException.

@@ -6,6 +6,8 @@ namespace QuaraVel.Core.Entities.Mech
     public enum TypeOfTerrain
     {
         Populated,
-        Unpopulated
+        Unpopulated,
+        A = Populated,
+        B = Unpopulated
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using SLCore.ViewModels;
-using QuaraVel.Application.Resources;
+using QuaraVel.Resources;
 
 namespace QuaraVel.Application.UserInterface.Components
 {
