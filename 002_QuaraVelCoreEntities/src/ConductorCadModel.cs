@@ -27,6 +27,7 @@ namespace QuaraVel.Core.Entities
         public int Multiplier { get; set; } = 1;
         public double AdditionalLength1 { get; set; }
         public double AdditionalLength2 { get; set; }
+        public string HeadingUserValue { get; set; } = string.Empty;
         public string Start { get; set; } = string.Empty;
         public string End { get; set; } = string.Empty;
 
@@ -54,6 +55,7 @@ namespace QuaraVel.Core.Entities
             Handle = handle;
             Name = xData.Element("Name").Value;
             Number = xData.Element("Number").Value;
+            HeadingUserValue = xData.Element("HeadingUserValue")?.Value ?? string.Empty;
             ObjectType = xData.Element("ObjectType").Value;
             Length_dwg = length_dwg;
             Length_redef = Convert.ToDouble(xData.Element("Length_redef").Value, CultureInfo.GetCultureInfo("en-US"));
@@ -127,6 +129,7 @@ namespace QuaraVel.Core.Entities
             conductor.Add(new XElement("Name", Name));
             conductor.Add(new XElement("ObjectType", ObjectType));
             conductor.Add(new XElement("Number", Number));
+            conductor.Add(new XElement("HeadingUserValue", HeadingUserValue ?? string.Empty));
             conductor.Add(new XElement("Length_redef", Length_redef.ToString(new CultureInfo("en-US"))));
             conductor.Add(new XElement("UseRedefLength", UseRedefLength.ToString(new CultureInfo("en-US"))));
             conductor.Add(new XElement("AdditionalPercent", AdditionalPercent.ToString(new CultureInfo("en-US"))));

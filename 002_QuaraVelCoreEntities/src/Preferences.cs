@@ -163,6 +163,7 @@ namespace QuaraVel.Core.Entities
         public bool SchemePrintPoleNames { get; set; }
         public bool LoggerIsOn { get; set; }
         public bool IsDarkTheme { get; set; }
+        public bool SplitDigging { get; set; }
         /// <summary>
         /// Выводить комментарии в комментарии в спецификации.
         /// </summary>

@@ -9,6 +9,7 @@ namespace QuaraVel.Core.Entities
     public partial class Structure : ObservableModelBase
     {
         public String Handle { get; set; }
+        public String HeadingUserValue { get; set; } = string.Empty;
         string name;
 
         TypeOfObject objectType;

@@ -72,6 +72,7 @@ namespace QuaraVel.Core.Entities
             element.Add(new XElement("OverrideProject", OverrideProject));
             element.Add(new XElement("OverrideDrawing", OverrideDrawing));
             element.Add(new XElement("SchemeSymbol", SchemeSymbol ?? string.Empty));
+            element.Add(new XElement("HeadingUserValue", HeadingUserValue ?? string.Empty));
 
             // Parts go into the "FirstTable" specification sorted by id, so output does not depend
             // on list order.

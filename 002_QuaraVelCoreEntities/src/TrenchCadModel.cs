@@ -25,12 +25,20 @@ namespace QuaraVel.Core.Entities
         public double UnderllayerThickness { get; set; } = 0.3;
         public int TiltAngle { get; set; }
         public bool IsStandard { get; set; }
+        public bool SplitDigging { get; set; }
+        public string HeadingUserValue { get; set; } = string.Empty;
         public List<PartCadModel> Parts { get; set; } = new List<PartCadModel>();
         public List<PartCadModel> Parts_1m { get; set; } = new List<PartCadModel>();
         
         public TrenchCadModel()
         {
 
+        }
+
+        public TrenchCadModel(bool isStandard, bool splitDigging)
+        {
+            IsStandard = isStandard;
+            SplitDigging = splitDigging;
         }
 
         /// <summary>
@@ -53,6 +61,7 @@ namespace QuaraVel.Core.Entities
             Handle                      = handle;
             Name                        = xData.Element("Name").Value;
             Number                      = xData.Element("Number").Value;
+            HeadingUserValue            = xData.Element("HeadingUserValue")?.Value ?? string.Empty;
             // Length_dwg comes from the drawing geometry passed in, not from the XML. ToXElement
             // never writes it back.
             Length_dwg                  = length_dwg;
@@ -157,6 +166,7 @@ namespace QuaraVel.Core.Entities
             xTrench.Add(new XElement("Name", Name));
             xTrench.Add(new XElement("ObjectType", ObjectType));
             xTrench.Add(new XElement("Number", Number));
+            xTrench.Add(new XElement("HeadingUserValue", HeadingUserValue ?? string.Empty));
             xTrench.Add(new XElement("Length_redef", Length_redef.ToString(new System.Globalization.CultureInfo("en-US"))));
             xTrench.Add(new XElement("UseRedefLength", UseRedefLength.ToString(new System.Globalization.CultureInfo("en-US"))));
             xTrench.Add(new XElement("Width", Width.ToString(new System.Globalization.CultureInfo("en-US"))));

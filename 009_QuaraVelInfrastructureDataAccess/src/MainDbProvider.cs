@@ -1,4 +1,4 @@
-using System.Data.RMSQLite;
+using System.Data.SQLite;
 using System;
 using System.IO;
 using QuaraVel.Core.Entities;

@@ -1,4 +1,4 @@
-using AutoMapper;
+using QuaraVel.Core.Entities.Mapping;
 using QuaraVel.Core.Entities;
 using QuaraVel.Infrastructure.DataAccess.MainDbRepos;
 using QuaraVel.Infrastructure.DataAccess.UserDbRepos;
@@ -16,14 +16,16 @@ namespace QuaraVel.Infrastructure.DataAccess
         private readonly SupplierRepository supplierRepository;
         private readonly MainDbRepos.PartRepository mainPartRepository;
         private readonly UserDbRepos.PartRepository userPartRepository;
+        private readonly IMapper mapper;
 
-        public PartFactory(HeadingRepository headingRepository, UnitRepository unitRepository, SupplierRepository supplierRepository, MainDbRepos.PartRepository mainPartRepository, UserDbRepos.PartRepository userPartRepository)
+        public PartFactory(HeadingRepository headingRepository, UnitRepository unitRepository, SupplierRepository supplierRepository, MainDbRepos.PartRepository mainPartRepository, UserDbRepos.PartRepository userPartRepository, IMapper mapper)
         {
             this.headingRepository = headingRepository;
             this.unitRepository = unitRepository;
             this.supplierRepository = supplierRepository;
             this.mainPartRepository = mainPartRepository;
             this.userPartRepository = userPartRepository;
+            this.mapper = mapper;
         }
 
         public Part GetPart(PartCadModel part)
@@ -89,9 +91,9 @@ namespace QuaraVel.Infrastructure.DataAccess
             var userDbPart = userPartRepository.Get(id);
             if (userDbPart == null) return null;
 
-            // Only row fields go through AutoMapper; the call-specific fields and heading are set
+            // Only row fields go through the mapper; the call-specific fields and heading are set
             // after, so they win over anything mapped.
-            var res = Mapper.Map<Part>(userDbPart);
+            var res = mapper.Map<Part>(userDbPart);
             res.Quantity = quantity;
             res.UseInTheBOM = useInTheBOM;
             res.Comment = comment ?? string.Empty;
@@ -131,7 +133,7 @@ namespace QuaraVel.Infrastructure.DataAccess
             var unit = unitRepository.GetUnit(mainDbPart.UnitId);
             var supplier = supplierRepository.GetSupplier(mainDbPart.SupplierId);
 
-            var res = Mapper.Map<Part>(mainDbPart);
+            var res = mapper.Map<Part>(mainDbPart);
             // The requested id is kept in place of the stored id, so BOM keys match what the
             // caller asked for.
             res.Id = id;

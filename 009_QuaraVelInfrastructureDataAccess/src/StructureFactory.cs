@@ -226,18 +226,20 @@ namespace QuaraVel.Infrastructure.DataAccess
                 return null;
             }
 
+            // LIKE wildcards in the name itself are escaped, so "A_1" matches only "A_1" and not "AB1".
+            var name = structureIdFirstRow.Replace("\\", "\\\\").Replace("_", "\\_").Replace("%", "\\%");
             var searchIds = new List<string>();
-            searchIds.Add(structureIdFirstRow);
+            searchIds.Add(name);
             // The patterns run from exact to broad, so the order of this list matters if Find
             // prefers earlier matches.
-            searchIds.Add(structureIdFirstRow + " %"); //добавил с учетом задачи 508
+            searchIds.Add(name + " %"); //добавил с учетом задачи 508
             // The backslash escapes the underscore so it matches a literal '_' instead of any
             // single character in a LIKE pattern, as in MV-1_*.
-            searchIds.Add(structureIdFirstRow + "\\_%"); //добавляем маску типа MV-1_*
-            searchIds.Add(structureIdFirstRow + "%"); // добавляем маску MV-12* чтобы найти любую информацию по типу
+            searchIds.Add(name + "\\_%"); //добавляем маску типа MV-1_*
+            searchIds.Add(name + "%"); // добавляем маску MV-12* чтобы найти любую информацию по типу
             // Only the text before the first '+' is kept, so for "1ПС85+2ПС25+К20" the mask
             // becomes "1ПС85%". A name without '+' gives the same mask as the previous entry.
-            searchIds.Add(structureIdFirstRow.Split(new char[] { '+' }).First().Trim() + "%"); // добавляем случай и обрезать только первое слово до + и найти по маске
+            searchIds.Add(name.Split(new char[] { '+' }).First().Trim() + "%"); // добавляем случай и обрезать только первое слово до + и найти по маске
                                                                                                // это нужно для обработки случаев типа 1ПС85+2ПС25+К20+К20  и т.д.
 
             //первый приоритет - Файлы проекта

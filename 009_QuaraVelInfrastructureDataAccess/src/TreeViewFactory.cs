@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using AutoMapper;
+using QuaraVel.Core.Entities.Mapping;
 using QuaraVel.Core.Entities;
 using QuaraVel.Core.Entities.Models.MainDB;
 using QuaraVel.Core.Entities.Models.UserDB;
@@ -25,10 +25,11 @@ namespace QuaraVel.Infrastructure.DataAccess
         private readonly MainDbRepos.StructureRepository mainStructureRepository;
         private readonly MainDbRepos.StructuresPartsRepository mainStructuresPartsRepository;
         private readonly StructuresLinksRepository mainStructuresLinksRepository;
+        private readonly IMapper mapper;
 
         public TreeViewFactory(StructuresFoldersRepository userStructuresFoldersRepository, UserDbRepos.StructuresPartsRepository userStructuresPartsRepository, UserDbRepos.StructureRepository userStructureRepository, MainDbProvider mainDbProvider,
             StandardProjectsRepository standardProjectsRepository, IPreferencesRepository preferencesRepository, IObjectTypeRepository objectTypeRepository, MainDbRepos.StructureRepository mainStructureRepository,
-            MainDbRepos.StructuresPartsRepository mainStructuresPartsRepository, StructuresLinksRepository mainStructuresLinksRepository)
+            MainDbRepos.StructuresPartsRepository mainStructuresPartsRepository, StructuresLinksRepository mainStructuresLinksRepository, IMapper mapper)
         {
             this.userStructuresFoldersRepository = userStructuresFoldersRepository;
             this.userStructuresPartsRepository = userStructuresPartsRepository;
@@ -40,6 +41,7 @@ namespace QuaraVel.Infrastructure.DataAccess
             this.mainStructureRepository = mainStructureRepository;
             this.mainStructuresPartsRepository = mainStructuresPartsRepository;
             this.mainStructuresLinksRepository = mainStructuresLinksRepository;
+            this.mapper = mapper;
         }
 
         private List<string> typesOfPoles;
@@ -69,10 +71,9 @@ namespace QuaraVel.Infrastructure.DataAccess
             allFolders.Add(mainDbNode);
 
             var standardProjects = standardProjectsRepository.GetAll();
-            // The second OrderBy replaces the first rather than refining it, so top folders end up
-            // ordered by Number only; use ThenBy if ImageIndex must act as a secondary key.
+            // Top folders are ordered by ImageIndex, then Number.
             var topFolders = standardProjects.Where(n => n.ParentId == 0)
-                                             .OrderBy(n => n.ImageIndex).OrderBy(n => n.Number);
+                                             .OrderBy(n => n.ImageIndex).ThenBy(n => n.Number);
             var allMainDbStructures = mainStructureRepository.GetAll();
             var allMainStructuresParts = mainStructuresPartsRepository.GetAll();
             var allMainStructuresLinks = mainStructuresLinksRepository.GetAll();
@@ -81,10 +82,9 @@ namespace QuaraVel.Infrastructure.DataAccess
             // are attached straight under the main database node and all start collapsed.
             if (topFolders.Count() == 1)
             {
-                // Reordering with OrderBy(Number) then OrderBy(ImageIndex) sorts by ImageIndex,
-                // with Number kept as tie-break only because LINQ OrderBy is a stable sort.
+                // Subfolders are ordered by Number, then ImageIndex.
                 foreach (var folder in standardProjects.Where(n => n.ParentId == topFolders.First().Id)
-                                                       .OrderBy(n => n.Number).OrderBy(n => n.ImageIndex))
+                                                       .OrderBy(n => n.Number).ThenBy(n => n.ImageIndex))
                 {
                     AddFolder(standardProjects, folder, mainDbNode, allMainDbStructures, allMainStructuresParts, allMainStructuresLinks, false, polesOnly, searchText);
                 }
@@ -112,8 +112,8 @@ namespace QuaraVel.Infrastructure.DataAccess
 
         public FolderUserStructures CreateUserNode(bool polesOnly, string searchText)
         {
-            var allUserFolders = Mapper.Map<IEnumerable<FolderUserStructures>>(userStructuresFoldersRepository.GetAll());
-            var allUserStructures = Mapper.Map<IEnumerable<UserStructurePaletteViewModel>>(userStructureRepository.GetAll());
+            var allUserFolders = mapper.Map<IEnumerable<FolderUserStructures>>(userStructuresFoldersRepository.GetAll());
+            var allUserStructures = mapper.Map<IEnumerable<UserStructurePaletteViewModel>>(userStructureRepository.GetAll());
             var allUserStructuresParts = userStructuresPartsRepository.GetAll();
 
             // Shows a warning on the favourites node when favourites exist but the alternative
@@ -216,7 +216,7 @@ namespace QuaraVel.Infrastructure.DataAccess
 
             // Subfolders are added before this folder's own structures, so within a folder all
             // subfolders come first.
-            foreach (var subProject in locallyVisibleFolders.Where(n => n.ParentId == project.Id).OrderBy(n => n.Number).OrderBy(n => n.ImageIndex))
+            foreach (var subProject in locallyVisibleFolders.Where(n => n.ParentId == project.Id).OrderBy(n => n.Number).ThenBy(n => n.ImageIndex))
             {
                 AddFolder(locallyVisibleFolders, subProject, folder, allStructures, allStructureParts, allLinks, false, polesOnly, searchText);
             }

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Xml.Linq;
 using QuaraVel.Core.Entities;
 using QuaraVel.Core.Entities.Models.UserDB;
+using Structure = QuaraVel.Core.Entities.Models.UserDB.Structure;
 using QuaraVel.Resources;
 
 namespace QuaraVel.Infrastructure.DataAccess

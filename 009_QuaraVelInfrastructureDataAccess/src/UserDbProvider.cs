@@ -1,8 +1,8 @@
 using System;
 using System.Data;
-using System.Data.RMSQLite;
+using System.Data.SQLite;
 using FluentMigrator.Runner;
-using FluentMigrator.Runner.Initialization;
+using Microsoft.Extensions.DependencyInjection;
 using QuaraVel.Core.Entities;
 
 namespace QuaraVel.Infrastructure.DataAccess
@@ -32,18 +32,14 @@ namespace QuaraVel.Infrastructure.DataAccess
         }
         public void MigrateUp()
         {
-            var announcer = new FluentMigrator.Runner.Announcers.ConsoleAnnouncer();
-            var factory = new FluentMigrator.Runner.Processors.SQLite.SQLiteProcessorFactory();
-            var options = new FluentMigrator.Runner.Processors.ProcessorOptions();
-
             // Runs every migration in this assembly that is not yet applied to the user database,
             // using the same connection string as normal access.
-            using (var processor = factory.Create(connectionString, announcer, options))
+            // The type only picks the assembly; all migrations in it are found.
+            using (var services = new ServiceCollection().AddFluentMigratorCore()
+                .ConfigureRunner(r => r.AddSQLite().WithGlobalConnectionString(connectionString).ScanIn(typeof(AddSchemeSymbolToStructures).Assembly).For.Migrations())
+                .BuildServiceProvider(false))
             {
-                var runnerContext = new RunnerContext(announcer);
-                // The type only picks the assembly; all migrations in it are found.
-                var runner = new MigrationRunner(typeof(AddSchemeSymbolToStructures).Assembly, runnerContext, processor);
-                runner.MigrateUp();
+                services.GetRequiredService<IMigrationRunner>().MigrateUp();
             }
         }
     }

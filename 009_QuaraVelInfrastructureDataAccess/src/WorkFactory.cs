@@ -1,4 +1,4 @@
-using AutoMapper;
+using QuaraVel.Core.Entities.Mapping;
 using QuaraVel.Core.Entities;
 using QuaraVel.Infrastructure.DataAccess.MainDbRepos;
 
@@ -13,11 +13,13 @@ namespace QuaraVel.Infrastructure.DataAccess
         private readonly WorkRepository mainWorkRepository;
 
         private readonly UserDbRepos.WorkRepository userWorkRepository;
+        private readonly IMapper mapper;
 
-        public WorkFactory(WorkRepository mainWorkRepository, UserDbRepos.WorkRepository userWorkRepository)
+        public WorkFactory(WorkRepository mainWorkRepository, UserDbRepos.WorkRepository userWorkRepository, IMapper mapper)
         {
             this.mainWorkRepository = mainWorkRepository;
             this.userWorkRepository = userWorkRepository;
+            this.mapper = mapper;
         }
 
         public Work GetWork(WorkCadModel work)
@@ -90,7 +92,7 @@ namespace QuaraVel.Infrastructure.DataAccess
 
             // The mapper copies the catalogue fields. Quantity and on-state always come from the
             // caller, and the flags record where the work was found.
-            var result = Mapper.Map<Work>(work);
+            var result = mapper.Map<Work>(work);
             result.Quantity = quantity;
             result.IsOn = isOn;
             result.IsUserWork = true;
@@ -130,7 +132,7 @@ namespace QuaraVel.Infrastructure.DataAccess
                 return null;
             }
 
-            var result = Mapper.Map<Work>(work);
+            var result = mapper.Map<Work>(work);
             result.Quantity = quantity;
             result.IsOn = isOn;
             result.IsUserWork = false;

@@ -1,7 +1,7 @@
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
-using PdfSharp.Fonts;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
+using PdfSharpCore.Fonts;
 using QuaraVel.Core.Entities;
 using QuaraVel.Core.Entities.Mech;
 using System;
@@ -23,10 +23,11 @@ namespace QuaraVel.Infrastructure.FileIO
 
         public MigraDocMechPdfPrinter(IRuntimeEnvironment env)
         {
-            // The PDFsharp font resolver is a process-wide static setting. Constructing the
-            // printer replaces any resolver already set, and it must be set before rendering so
-            // that "Liberation Serif" can be found in the resources folder.
-            GlobalFontSettings.FontResolver = new PdfFontResolver(env.ResourcesFolder);
+            // The PDFsharp font resolver is a process-wide static setting that can't be changed
+            // once used, so it is set once, before rendering, so that "Liberation Serif" can be
+            // found in the resources folder.
+            if (!(GlobalFontSettings.FontResolver is PdfFontResolver))
+                GlobalFontSettings.FontResolver = new PdfFontResolver(env.ResourcesFolder);
             
             document = new Document();
 
@@ -102,7 +103,7 @@ namespace QuaraVel.Infrastructure.FileIO
         {
             // Rendering is done once per Save. The whole document accumulated so far is written
             // out.
-            PdfDocumentRenderer renderer = new PdfDocumentRenderer
+            PdfDocumentRenderer renderer = new PdfDocumentRenderer(true)
             {
                 Document = document
             };

@@ -16,10 +16,9 @@ namespace QuaraVel.Infrastructure.FileIO
         /// <param name="run">The run to format.</param>
         public static void SetBold(this Run run)
         {
-            // Appending puts the new properties at the end of the run; a run that already has text
-            // children will then hold its properties after them.
+            // The typed setters put the properties where the schema wants them, before any text.
             if (run.RunProperties == null)
-                run.Append(new RunProperties());
+                run.RunProperties = new RunProperties();
 
             var bold = run.RunProperties.Bold;
             if (bold == null)
@@ -27,7 +26,7 @@ namespace QuaraVel.Infrastructure.FileIO
                 // Setting Val explicitly writes true rather than relying on an absent value
                 // meaning on.
                 bold = new Bold { Val = OnOffValue.FromBoolean(true) };
-                run.RunProperties.Append(bold);
+                run.RunProperties.Bold = bold;
             }
             else
             {
@@ -44,7 +43,7 @@ namespace QuaraVel.Infrastructure.FileIO
         public static void SetUnderline(this Run run)
         {
             if (run.RunProperties == null)
-                run.Append(new RunProperties());
+                run.RunProperties = new RunProperties();
 
             // Reusing the existing Underline keeps one underline element per run, whatever style
             // it had before.
@@ -52,7 +51,7 @@ namespace QuaraVel.Infrastructure.FileIO
             if (underline == null)
             {
                 underline = new Underline { Val = UnderlineValues.Single };
-                run.RunProperties.Append(underline);
+                run.RunProperties.Underline = underline;
             }
             else
             {

@@ -1,5 +1,5 @@
 using System.IO;
-using PdfSharp.Fonts;
+using PdfSharpCore.Fonts;
 
 namespace QuaraVel.Infrastructure.FileIO
 {
@@ -13,6 +13,8 @@ namespace QuaraVel.Infrastructure.FileIO
         }
 
         #region IFontResolver Members
+
+        public string DefaultFontName => "Liberation Serif";
 
         public FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic)
         {

@@ -6,5 +6,7 @@ namespace QuaraVel.Core.Entities.Mech
     public enum ClimateConditionsPue
     {
         WindIce, Wind, Ice, Tmin, Ta, Tmax, T15,
+        // The same cases under the names the side view (006 Mech/RightViewVM) uses.
+        IceIndepended = Ice, HalfSafety = T15, MeanAnnual = Ta, Min = Tmin, Max = Tmax, WindIndepended = Wind,
     }
 }

@@ -11,5 +11,9 @@ namespace QuaraVel.Core.Entities.Mech
         NavigableRiver_IceLevel,
         NotNavigableRiver_WaterLevel,
         NotNavigableRiver_IceLevel,
+        // Cases of the mechanical calculation (006 Mech); PlaneGround is its name for Ground, and
+        // saved files may hold either (the alias stays last so it shifts no value).
+        Road, WireJoint, WireJointRoad, WireJointIce, WireJointRoadIce,
+        PlaneGround = Ground,
     }
 }

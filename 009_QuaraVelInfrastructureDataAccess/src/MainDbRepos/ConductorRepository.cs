@@ -1,6 +1,7 @@
 using Dapper;
 using QuaraVel.Core.Entities;
 using QuaraVel.Core.Entities.Models.MainDB;
+using Conductor = QuaraVel.Core.Entities.Models.MainDB.Conductor;
 using System.Collections.Generic;
 using System.Data;
 

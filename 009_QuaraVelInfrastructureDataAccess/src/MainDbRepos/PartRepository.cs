@@ -3,6 +3,7 @@ using System.Linq;
 using Dapper;
 using QuaraVel.Core.Entities;
 using QuaraVel.Core.Entities.Models.MainDB;
+using Part = QuaraVel.Core.Entities.Models.MainDB.Part;
 
 namespace QuaraVel.Infrastructure.DataAccess.MainDbRepos
 {

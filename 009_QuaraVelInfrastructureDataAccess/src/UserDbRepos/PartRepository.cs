@@ -3,6 +3,7 @@ using System.Data;
 using Dapper;
 using QuaraVel.Core.Entities;
 using QuaraVel.Core.Entities.Models.UserDB;
+using Part = QuaraVel.Core.Entities.Models.UserDB.Part;
 
 namespace QuaraVel.Infrastructure.DataAccess.UserDbRepos
 {
@@ -80,7 +81,7 @@ namespace QuaraVel.Infrastructure.DataAccess.UserDbRepos
                         var sqlQueryClear = "DELETE FROM Parts";
                         connection.Execute(sqlQueryClear, transaction);
 
-                        var sqlQueryInsert = "INSERT INTO Parts (Id, LongName, Code, Supplier, Unit, Weight, HeadingId) VALUES (@Id, @LongName, @Code, @Supplier, @Unit, @Weight, @HeadingId)";
+                        var sqlQueryInsert = "INSERT INTO Parts (Id, LongName, Code, Supplier, Unit, Weight, HeadingId, UseInLop) VALUES (@Id, @LongName, @Code, @Supplier, @Unit, @Weight, @HeadingId, @UseInLop)";
 
                         foreach (var part in parts)
                         {
@@ -111,7 +112,7 @@ namespace QuaraVel.Infrastructure.DataAccess.UserDbRepos
                 {
                     try
                     {
-                        var sqlQueryInserIgnore = "INSERT or IGNORE INTO Parts (Id, LongName, Code, Supplier, Unit, Weight, HeadingId) VALUES (@Id, @LongName, @Code, @Supplier, @Unit, @Weight, @HeadingId)";
+                        var sqlQueryInserIgnore = "INSERT or IGNORE INTO Parts (Id, LongName, Code, Supplier, Unit, Weight, HeadingId, UseInLop) VALUES (@Id, @LongName, @Code, @Supplier, @Unit, @Weight, @HeadingId, @UseInLop)";
 
                         foreach (var part in parts)
                         {

@@ -3,6 +3,7 @@ using System.Linq;
 using Dapper;
 using System.Data;
 using QuaraVel.Core.Entities.Models.UserDB;
+using Structure = QuaraVel.Core.Entities.Models.UserDB.Structure;
 using QuaraVel.Core.Entities;
 
 namespace QuaraVel.Infrastructure.DataAccess.UserDbRepos

@@ -6,7 +6,7 @@ using DocumentFormat.OpenXml.Wordprocessing;
 using QuaraVel.Core.Entities;
 using System.IO;
 
-namespace QuaraVel.Core.Utilities
+namespace QuaraVel.Infrastructure.FileIO
 {
     public class ExportToWord
     {
@@ -76,7 +76,7 @@ namespace QuaraVel.Core.Utilities
 
             if (currRow == null) 
             {
-                wordDocument.Close();
+                wordDocument.Dispose();
                 return; // was not found
             }
 
@@ -120,7 +120,7 @@ namespace QuaraVel.Core.Utilities
             {
 
                 // Add new row for every new ParentObject
-                if (currBoard.Style == BomRowDTO.Styles.BOARD_TITLE || currBoard.Style == BomRowDTO.Styles.BOARD_SUBTITLE)
+                if (currBoard.Style == RowStyle.Header || currBoard.Style == RowStyle.Group)
                 {
                     //Aligment of Parent in single row
 
@@ -182,11 +182,11 @@ namespace QuaraVel.Core.Utilities
                     // creates an empty Text element.
                     Run run = tc.Elements<Paragraph>().First().Elements<Run>().First();
                     run.Append(new Text(val));
-                    if (currBoard.Style == BomRowDTO.Styles.BOARD_TITLE || currBoard.Style == BomRowDTO.Styles.BOARD_SUBTITLE)
+                    if (currBoard.Style == RowStyle.Header || currBoard.Style == RowStyle.Group)
                     {
                         run.SetBold();
                     }
-                    if (currBoard.Style == BomRowDTO.Styles.BOARD_TITLE && fill.Key == SL_NAME)
+                    if (currBoard.Style == RowStyle.Header && fill.Key == SL_NAME)
                     {
                         run.SetUnderline();
                     }
@@ -199,7 +199,7 @@ namespace QuaraVel.Core.Utilities
             // The placeholder row is removed only after all inserts, because it anchors the first
             // insertion.
             currRow.Remove();
-            wordDocument.Close();
+            wordDocument.Dispose();
         }
 
 
