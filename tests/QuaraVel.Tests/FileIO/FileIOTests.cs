@@ -1,10 +1,11 @@
 using System;
 using System.Data;
 using System.IO;
-using System.Text;
 using ClosedXML.Excel;
+using Dapper;
 using DocumentFormat.OpenXml.Wordprocessing;
 using QuaraVel.Core.Entities;
+using QuaraVel.Infrastructure.DataAccess;
 using QuaraVel.Infrastructure.FileIO;
 using Xunit;
 
@@ -51,9 +52,9 @@ namespace QuaraVel.Tests.FileIO
                 manager.ExtractDbFile();
                 manager.ExtractDbFile(); // every later start-up overwrites the read-only copy
                 Assert.True(File.GetAttributes(env.MainDbFilePath).HasFlag(FileAttributes.ReadOnly));
-                var header = new byte[16];
-                using (var s = File.OpenRead(env.MainDbFilePath)) s.ReadExactly(header);
-                Assert.Equal("SQLite format 3\0", Encoding.ASCII.GetString(header));
+                // Plugin opens it next through MainDbProvider.
+                using (var conn = new MainDbProvider(env).NewConnection())
+                    Assert.True(conn.ExecuteScalar<long>("SELECT count(*) FROM sqlite_master") > 0);
             }
             finally
             {
