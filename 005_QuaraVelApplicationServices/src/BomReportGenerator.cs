@@ -1,6 +1,8 @@
 namespace QuaraVel.Application.Services {
     using Core.Entities;
-    using Infrastructure.Repositories;
+    using Infrastructure.DataAccess;
+    using Infrastructure.DataAccess.MainDbRepos;
+    using HeadingMainDB = QuaraVel.Core.Entities.Models.MainDB.Heading;
     using Ninject;
     using System;
     using System.Collections.Generic;
@@ -8,12 +10,13 @@ namespace QuaraVel.Application.Services {
     using Resources;
     using System.Collections;
     public class BomReportGenerator {
-        public BomReportGenerator(ITypesOfObjectsRepository typesOfObjectsRepository, HeadingRepository headingRepository, PartRepository partRepository, IPreferencesRepository preferencesRepository, DAL dal, [Named("conductor")] IRounding rounding, [Named("part")] IRounding roundingForParts) {
+        public BomReportGenerator(IObjectTypeRepository typesOfObjectsRepository, HeadingRepository headingRepository, PartFactory partRepository, IPreferencesRepository preferencesRepository, PricelistRepository pricelistRepository, PartsPricesRepository partsPricesRepository, [Named("conductor")] IRounding rounding, [Named("part")] IRounding roundingForParts) {
             this.typesOfObjectsRepository = typesOfObjectsRepository;
             this.headingRepository = headingRepository;
             this.partRepository = partRepository;
             this.preferencesRepository = preferencesRepository;
-            this.dal = dal;
+            this.pricelistRepository = pricelistRepository;
+            this.partsPricesRepository = partsPricesRepository;
             this.rounding = rounding;
             this.roundingForParts = roundingForParts;
         }
@@ -22,9 +25,12 @@ namespace QuaraVel.Application.Services {
             List<BomRowDTO> res = groupByHeadings ? CreateSemiFinishedGroupedBom(dwgObjects) : CreateSemiFinishedPlainBom(dwgObjects);
             foreach (BomRowDTO item in res)
                 item.Quantity = roundingForParts.Round(item.Quantity);
+            // Of the visible price lists holding a part, the one with the highest rating wins.
+            var prices = partsPricesRepository.GetAll().Join(pricelistRepository.GetAll().Where(n => n.IsVisible), p => p.PricelistId, l => l.Id,
+                (p, l) => new { p.PartId, l.Rating, Price = new Price { PriceListName = l.Name, Value = p.Price, CurrencyFormat = l.CurrencyFormat, PriceListDate = l.Date } }).ToLookup(n => n.PartId);
             foreach (BomRowDTO item in res) {
-                if (item.Style == BomRowDTO.Styles.Part) {
-                    var price = dal.GetPriceOfElement(item.Id);
+                if (item.Style == RowStyle.Leaf) {
+                    var price = prices[item.Id].OrderByDescending(n => n.Rating).FirstOrDefault()?.Price;
                     if (price != null) {                    
                         item.Price = price.Value;
                         item.PriceListName = price.PriceListName;
@@ -42,7 +48,7 @@ namespace QuaraVel.Application.Services {
             var headingDictionary = new Dictionary<HeadingMainDB, List<PartCadModel>>();
             
             foreach (var structureGroup in dwgObjects.GroupBy(n => n.ObjectType)) {
-                int headingId =typesOfObjectsRepository.GetTypeOfDwgObjectMainDB( structureGroup.Key)?.HeadingId ?? 0;
+                int headingId =typesOfObjectsRepository.GetObjectTypeFromMainDB( structureGroup.Key)?.HeadingId ?? 0;
                 var headingH1 = headingRepository.GetHeading(headingId);
                 var parts = headingDictionary.FirstOrDefault(n => n.Key.Id == headingH1.Id);
                 List<PartCadModel> partsH1;
@@ -69,7 +75,7 @@ namespace QuaraVel.Application.Services {
             var BOMResult = new List<BomRowDTO>();
             int headingNumH1 = 1;
             foreach (var headingH1 in headingDictionary.OrderBy(n => n.Key.Order)) {
-                BOMResult.Add(CreateHeadingBomRowDTO(headingNumH1.ToString(), headingH1.Key.Name, BomRowDTO.Styles.Heading1));
+                BOMResult.Add(CreateHeadingBomRowDTO(headingNumH1.ToString(), headingH1.Key.Name, RowStyle.Header));
                 var headingGroup = new Dictionary<HeadingMainDB, List<Part>>();
                 foreach (var partCm in headingH1.Value) {
                     var part = partRepository.GetPart(partCm);
@@ -105,7 +111,7 @@ namespace QuaraVel.Application.Services {
                             headingNumH2++;
                         }
                     } else {
-                        BOMResult.Add(CreateHeadingBomRowDTO(string.Format("{0}.{1}", headingNumH1, headingNumH2), headingH2.Key.Name, BomRowDTO.Styles.Heading2));
+                        BOMResult.Add(CreateHeadingBomRowDTO(string.Format("{0}.{1}", headingNumH1, headingNumH2), headingH2.Key.Name, RowStyle.Group));
                         int idH3 = 1;
                         foreach (var item in orderedParts) {
                             BOMResult.Add(MapPartToBomRowDTO(string.Format("{0}.{1}.{2}", headingNumH1, headingNumH2, idH3), item));
@@ -184,7 +190,7 @@ namespace QuaraVel.Application.Services {
             return bomRowDTO;
         }
 
-        private BomRowDTO CreateHeadingBomRowDTO(string headingNumber, string headingName, BomRowDTO.Styles style) {
+        private BomRowDTO CreateHeadingBomRowDTO(string headingNumber, string headingName, RowStyle style) {
             var bomRowDTO = new BomRowDTO {
                 Style = style,
                 Number = headingNumber,
@@ -195,11 +201,11 @@ namespace QuaraVel.Application.Services {
 
         private IEnumerable<PartCadModel> GetAllEnabledParts(IQuaraVelCadObject cadObject) {
             switch (cadObject.GeneralObjectType) {
-                case GeneralObjectType.Structure:
+                case SLGeneralType.Structure:
                     return new StructureSpecificator().GetAllEnabledParts((StructureCadModel)cadObject);
-                case GeneralObjectType.Conductor:
+                case SLGeneralType.Conductor:
                     return new ConductorSpecificator(rounding, preferencesRepository).GetAllEnabledParts((ConductorCadModel)cadObject);
-                case GeneralObjectType.Trench:
+                case SLGeneralType.Trench:
                     return new TrenchSpecificator().GetAllEnabledParts((TrenchCadModel)cadObject);
                 default:
                     return new List<PartCadModel>();
@@ -219,11 +225,12 @@ namespace QuaraVel.Application.Services {
             return plainText;
         }
 
-        private readonly ITypesOfObjectsRepository typesOfObjectsRepository;
+        private readonly IObjectTypeRepository typesOfObjectsRepository;
         private readonly HeadingRepository headingRepository;
-        private readonly PartRepository partRepository;
+        private readonly PartFactory partRepository;
         private readonly IPreferencesRepository preferencesRepository;
-        private readonly DAL dal;
+        private readonly PricelistRepository pricelistRepository;
+        private readonly PartsPricesRepository partsPricesRepository;
         private readonly IRounding rounding;
         private readonly IRounding roundingForParts;
     }

@@ -138,7 +138,12 @@ namespace QuaraVel.Application.Services {
             return strAnswer;
         }
 
-        public bool CanWrite(string path) {
+        /// <summary>Opens the file in the program the OS associates with its extension.</summary>
+        public static void OpenFileInDefaultApp(string path) {
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(path) { UseShellExecute = true });
+        }
+
+        public static bool CanWrite(string path) {
             try {
                 FileStream reader = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
                 reader.Dispose();

@@ -25,7 +25,7 @@ namespace QuaraVel.Application.Services
             }
             if (preferences.ReportRoundingMode == -1)
             {
-                return Math.Ceiling(value);
+                return Math.Ceiling(Math.Round(value, 7));
             }
             return value;
         }
