@@ -19,6 +19,8 @@ namespace QuaraVel.Core.Entities
         public double Y { get; set; }
         public double Z { get; set; }
         public bool NameIsMTextAttribute { get; set; }
+        /// <summary> Values of the block's dynamic properties by name, as read from the drawing. </summary>
+        public Dictionary<string, object> DynProperties { get; } = new Dictionary<string, object>();
 
 
         /// <summary> Достига до името на типа на обекта </summary>

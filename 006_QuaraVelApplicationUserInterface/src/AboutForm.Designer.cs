@@ -32,7 +32,7 @@ namespace QuaraVel.Application.UserInterface
             // 
             // logoPictureBox
             // 
-            this.logoPictureBox.Image = QuaraVel.Application.Resources.Res_Images.babuchka;
+            this.logoPictureBox.Image = QuaraVel.Resources.Res_Images.babuchka;
             resources.ApplyResources(this.logoPictureBox, "logoPictureBox");
             this.logoPictureBox.Name = "logoPictureBox";
             this.logoPictureBox.TabStop = false;

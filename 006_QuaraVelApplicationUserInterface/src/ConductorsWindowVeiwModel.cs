@@ -3,7 +3,7 @@ using System;
 namespace QuaraVel.Application.UserInterface
 {
     using Core.Entities;
-    using Infrastructure.Repositories;
+    using Infrastructure.DataAccess;
     using System.Windows;
 
     /// <summary>
@@ -18,9 +18,9 @@ namespace QuaraVel.Application.UserInterface
         public ConductorWindowViewModel SelectedConductor { get; set; }
         public System.Collections.ObjectModel.ObservableCollection<ConductorWindowViewModel> Wires { get; }
 
-        public ConductorsWindowVeiwModel(bool isBranch, ConductorRepository conductorRepository)
+        public ConductorsWindowVeiwModel(bool isBranch, ConductorFactory conductorFactory)
         {
-            Wires = conductorRepository.GetConductorsForDialog(isBranch);
+            Wires = conductorFactory.GetConductorsForDialog(isBranch);
         }
         public RelayCommand SelectConductor
         {

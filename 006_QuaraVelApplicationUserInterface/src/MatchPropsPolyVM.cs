@@ -25,6 +25,18 @@ namespace QuaraVel.Application.UserInterface
                 OnPropertyChanged("CopyNumber", "AllChecked");
             }
         }
+        /// <summary>
+        /// Like CopyNumber, outside the "all" box: a target keeps its own heading unless asked.
+        /// </summary>
+        public bool CopyHeadingUserValue
+        {
+            get => copyHeadingUserValue;
+            set
+            {
+                copyHeadingUserValue = value;
+                OnPropertyChanged("CopyHeadingUserValue");
+            }
+        }
         public bool? AllChecked
         {
             get => GetAllCheckedStatus();
@@ -77,6 +89,7 @@ namespace QuaraVel.Application.UserInterface
         /// CopyNumber starts off while the style flags start on, so AllChecked is true at first.
         /// </summary>
         private bool copyNumber;
+        private bool copyHeadingUserValue;
         private bool copyLayer = true;
         private bool copyColor = true;
         private bool copyLineWeight = true;

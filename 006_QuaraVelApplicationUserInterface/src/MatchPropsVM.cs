@@ -46,6 +46,17 @@ namespace QuaraVel.Application.UserInterface
             }
         }
 
+        private bool copyHeadingUserValue = true;
+        public bool CopyHeadingUserValue
+        {
+            get { return copyHeadingUserValue; }
+            set
+            {
+                copyHeadingUserValue = value;
+                base.OnPropertyChanged("CopyHeadingUserValue", "AllChecked");
+            }
+        }
+
         private bool copySchemeSymbol = true;
         public bool CopySchemeSymbol
         {
@@ -208,6 +219,7 @@ namespace QuaraVel.Application.UserInterface
             // and the later assignment keeps the result consistent for true as well.
             CopyObjectType = (bool)value;
             CopyName = (bool)value;
+            CopyHeadingUserValue = (bool)value;
             CopySchemeSymbol = (bool)value;
             CopyProjectUserValue = (bool)value;
             CopyDescriptionUserValue = (bool)value;
@@ -223,11 +235,12 @@ namespace QuaraVel.Application.UserInterface
         /* Получить значние для единого чек-бокса */
         private bool? GetAllCheckedStatus()
         {
-            // Merge flags are left out, so AllChecked ignores them. If all ten flags agree, e.g.
+            // Merge flags are left out, so AllChecked ignores them. If all eleven flags agree, e.g.
             // all true, the result is that value; one differing flag gives null.
             var res = (new bool[] {
                 CopyObjectType,
                 CopyName,
+                CopyHeadingUserValue,
                 CopySchemeSymbol,
                 CopyProjectUserValue,
                 CopyDescriptionUserValue,

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuaraVel.Core.Entities;
-using QuaraVel.Core.Entities.Builders;
 using QuaraVel.Core.Utilities;
-using QuaraVel.Infrastructure.DAL;
-using QuaraVel.Infrastructure.Repositories;
+using QuaraVel.Infrastructure.DataAccess.MainDbRepos;
 
 
 namespace QuaraVel.Application.UserInterface
@@ -32,11 +30,11 @@ namespace QuaraVel.Application.UserInterface
 
         public SendStructureViewModel(string name, string symbolName, string objectTypeID
             , StandardProjectsRepository standardProjectsRepository
-            , SymbolRepository symbolRepository, ITypesOfObjectsRepository typesOfObjectsRepository)
+            , ICadFacade cadFacade, IObjectTypeRepository typesOfObjectsRepository)
         {
             Name = name;
-            StandardProjects = standardProjectsRepository.GetAllStandardProjects();
-            Symbols = symbolRepository.GetAllSymbols();
+            StandardProjects = standardProjectsRepository.GetAll().ToDictionary(p => p.Id, p => p.Number + " - " + p.Name);
+            Symbols = cadFacade.GetBlockNames();
             Types = typesOfObjectsRepository.GetAllTypes();
 
             // Defaults to whichever entry the dictionary enumerates last; Last() throws when no

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using QuaraVel.Application.Services.DialogUserService;
 
 namespace QuaraVel.Application.UserInterface
 {

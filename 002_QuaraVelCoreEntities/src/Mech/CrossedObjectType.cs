@@ -15,5 +15,6 @@ namespace QuaraVel.Core.Entities.Mech
         // saved files may hold either (the alias stays last so it shifts no value).
         Road, WireJoint, WireJointRoad, WireJointIce, WireJointRoadIce,
         PlaneGround = Ground,
+        Conductor = Wire, // the name the crossing profile drawing (004 CrossingReport) uses
     }
 }

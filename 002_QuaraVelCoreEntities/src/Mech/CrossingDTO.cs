@@ -26,6 +26,10 @@ namespace QuaraVel.Core.Entities.Mech
 
         public SimplePoint3D Pole2Top { get; set; }
 
+        /// <summary> Scale denominators of the profile drawing: 500 means 1:500, horizontal (Y) and vertical (Z). </summary>
+        public int ScaleYDivisor { get; set; }
+        public int ScaleZDivisor { get; set; }
+
         private enum Pole
         {
             Pole1,
