@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using static QuaraVel.Application.Plugin.PluginController;
 
 namespace QuaraVel.Application.Plugin
 {

@@ -63,7 +63,7 @@ namespace QuaraVel.Application.Plugin
         /// it. Entities without stored XML are reported as Unknown/Unknown before any transaction
         /// is opened.
         /// </summary>
-        public (CadObjectType type, SLGeneralType sltype) GetTypesFromCADEntity(ObjectId id)
+        public (CadObjectType cadObjectType, SLGeneralType type) GetTypesFromCADEntity(ObjectId id)
         {
             Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
             XElement extElement = ExtDictUtils.GetXMLfromCADEntity(id);
@@ -127,7 +127,7 @@ namespace QuaraVel.Application.Plugin
         /// <summary>
         /// Вставка ссылки на блок
         /// </summary>
-        public string InsertBlockRefepence(string blockName, Point3d insertionPoint, double rotation)
+        public string InsertBlockRefepence(string blockName, Point3d insertionPoint, double rotation = 0)
         {
             // Structures go to the preferences layer, or to the current layer when preferences say
             // to use the default.
@@ -916,6 +916,28 @@ namespace QuaraVel.Application.Plugin
             dm.MdiActiveDocument = curDoc;
         }
 
+        /// <summary>
+        /// Loads a standard linetype from acad.lin into the active drawing unless it is there
+        /// already; returns its name, or an empty string when it cannot be loaded.
+        /// </summary>
+        public string ImportStandardLineType(LineType lineType)
+        {
+            string name = lineType.ToString();
+            Database db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
+            try
+            {
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    if (((LinetypeTable)tr.GetObject(db.LinetypeTableId, OpenMode.ForRead)).Has(name)) return name;
+                }
+                db.LoadLineTypeFile(name, "acad.lin");
+                return name;
+            }
+            catch (Autodesk.AutoCAD.Runtime.Exception)
+            {
+                return string.Empty;
+            }
+        }
 
         public enum LineType
         {

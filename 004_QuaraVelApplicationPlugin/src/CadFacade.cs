@@ -71,6 +71,14 @@ namespace QuaraVel.Application.Plugin
             utils.SaveDwgObjectToDwg(obj);
         }
 
+        /// <summary>
+        /// Event-handler form: the sender is the object whose data changed.
+        /// </summary>
+        public void SaveDwgObjectToDwg(object sender, System.EventArgs e)
+        {
+            if (sender is ISavableToCAD obj) utils.SaveDwgObjectToDwg(obj);
+        }
+
         public void DrawSupportsSpecification(DataTable dataTable, bool structuresAreGrouped)
         {
             new BillOfMaterialsDividedReport().Draw(dataTable, structuresAreGrouped);

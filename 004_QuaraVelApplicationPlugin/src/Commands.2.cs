@@ -86,7 +86,7 @@ public partial class Commands
                     // Aborting drops the partly built leader, so nothing is appended to the
                     // drawing.
                     tr.Abort();
-                    MessageBox.Show(exception.Message);
+                    AcadApplication.ShowAlertDialog(exception.Message);
                 }
             }
         }

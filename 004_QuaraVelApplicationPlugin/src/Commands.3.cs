@@ -7,9 +7,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using QuaraVel.Core.Entities;
-using QuaraVel.Infrastructure.Drawing;
-using QuaraVel.Infrastructure.Filters.Managed;
-using QuaraVel.Infrastructure.Filters.StringValidators;
 using QuaraVel.Infrastructure.FileIO;
 using QuaraVel.Resources;
 using Spline = Autodesk.AutoCAD.DatabaseServices.Spline;
@@ -445,8 +442,7 @@ namespace QuaraVel.Application.Plugin
             }
 
             // Removal cannot be undone from here, so the user must confirm with OK.
-            if (MessageBox.Show(Res_Strings.deleteXData, Res_Strings.Warning, MessageBoxButton.OKCancel,
-                MessageBoxImage.Warning) != MessageBoxResult.OK)
+            if (!Confirm(Res_Strings.deleteXData, Res_Strings.Warning, yesNo: false))
             {
                 return;
             }

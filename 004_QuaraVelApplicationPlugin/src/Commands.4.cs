@@ -9,6 +9,7 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Microsoft.Win32;
+using QuaraVel.Application.Services;
 using QuaraVel.Application.UserInterface;
 using QuaraVel.Core.Entities;
 using QuaraVel.Core.Entities.Mapping;
@@ -26,7 +27,7 @@ namespace QuaraVel.Application.Plugin
         [CommandMethod("ESMT_EDIT_USERDB")]
         public void EditUserDBCommand()
         {
-            WrapMethod(editUserDBCommand.Run);
+            WrapMethod(() => editUserDBCommand.Run());
         }
 
         [CommandMethod("ESMT_HELP")]
@@ -83,7 +84,7 @@ namespace QuaraVel.Application.Plugin
                 }
 
                 var userDatabasePart =
-                    mapper.Map<IEnumerable<UserPart>, IEnumerable<Core.Entities.Models.UserDB.Part>>(
+                    mapper.Map<IEnumerable<Core.Entities.UserPart>, IEnumerable<Core.Entities.Models.UserDB.Part>>(
                         userDatabase.Parts);
                 userPartRepository.Insert(userDatabasePart);
             }
@@ -125,7 +126,7 @@ namespace QuaraVel.Application.Plugin
                 // done after the user confirms.
                 if (pline.HasBulges)
                 {
-                    if (MessageBox.Show(Res_Strings.ap_StraightenBulges, Res_Strings.Information, MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.Cancel)
+                    if (!Confirm(Res_Strings.ap_StraightenBulges, Res_Strings.Information, yesNo: false, question: true))
                         return;
                     // The polyline was opened for read, so it must be upgraded before bulges can
                     // be changed.

@@ -123,8 +123,8 @@ namespace QuaraVel.Application.Plugin {
                         continue;
                     }
 
-                    if (MessageBox.Show(Res_Strings.sc_PolylineOppositeDirectionWarning,
-                        Res_Strings.Warning, MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes) {
+                    if (Confirm(Res_Strings.sc_PolylineOppositeDirectionWarning,
+                        Res_Strings.Warning, yesNo: true)) {
                         hasStartAndEndPolylinesSwapped = false;
                         break;
                     } else {
@@ -224,10 +224,12 @@ namespace QuaraVel.Application.Plugin {
                     ConductorSchemeItem conductorItem = poleItem.Conductors.First(c => c.Conductor.Handle == conductor.Handle);
 
                     // The last pole on the conductor gets the remaining length to the polyline end
-                    // as its span, and no next pole or direction angle.
+                    // as its span, and the direction towards that end, but no next pole.
                     if (i == connectedPoles.Count - 1) {
                         conductorItem.Span = cadUtils.ConvertUnitsToMeters(conductorLength - conductorItem.PoleFromStartPointOfThisLine);
                         conductorItem.NextPoleHandle = null;
+                        Point3d end = PolylineUtils.GetPolylineStartEndCoordinates(Converter.ToObjectId(conductor.Handle)).Item3;
+                        conductorItem.DirectionAngle = Converter.RadianToDegree(GetAngleFromX(new Point2d(poleItem.Pole.X, poleItem.Pole.Y), new Point2d(end.X, end.Y)));
                     } else {
                         LineSchemeItem nextPoleItem = connectedPoles[i + 1];
                         ConductorSchemeItem nextPoleConductorItem =
@@ -403,8 +405,8 @@ namespace QuaraVel.Application.Plugin {
                 table.Columns.Add(column);
             }
 
-            // The second OrderBy replaces the first rather than refining it, so rows are grouped
-            // by object type and within a group follow the number order.
+            // OrderBy is a stable sort, so the second one keeps the name order among equal
+            // numbers: rows are grouped by object type, then follow the number and the name.
             IEnumerable<IGrouping<string, ConductorCadModel>> groupConductors = conductors
                 .OrderBy(n => n.Name, new NaturalComparator())
                 .OrderBy(n => n.Number, new NaturalComparator())
@@ -515,7 +517,7 @@ namespace QuaraVel.Application.Plugin {
                         export.DataTableToExcel(filePath, report);
                         // Открываем Excel с выгруженным файлом
                         IOHelper.OpenFileInDefaultApp(filePath);
-                    } catch (Exception e) {
+                    } catch (System.Exception e) {
                         // Failures while writing or opening the file are shown to the user and not
                         // passed up.
                         MessageBox.Show(e.Message, Res_Strings.Error, MessageBoxButton.OK, MessageBoxImage.Error);

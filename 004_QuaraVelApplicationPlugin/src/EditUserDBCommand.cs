@@ -1,7 +1,7 @@
 using QuaraVel.Application.Plugin;
+using QuaraVel.Application.Services;
 using QuaraVel.Application.UserInterface;
 using QuaraVel.Infrastructure.DataAccess;
-using QuaraVel.Infrastructure.Integrations;
 using QuaraVel.Core.Entities;
 using QuaraVel.Core.Entities.Mapping;
 using QuaraVel.Infrastructure.DataAccess.MainDbRepos;
@@ -19,7 +19,6 @@ namespace QuaraVel.Application.Plugin;
 /// </summary>
 public class EditUserDBCommand : IEditUserDBCommand
 {
-    private readonly WebHelper webHelper;
     private readonly IPreferencesRepository preferencesRepository;
     private readonly HeadingRepository headingRepository;
     private readonly PartFactory partFactory;
@@ -31,7 +30,6 @@ public class EditUserDBCommand : IEditUserDBCommand
     private readonly IMapper mapper;
 
     public EditUserDBCommand(
-        WebHelper webHelper, 
         IPreferencesRepository preferencesRepository, 
         HeadingRepository headingRepository,
         PartFactory partFactory, 
@@ -42,7 +40,6 @@ public class EditUserDBCommand : IEditUserDBCommand
         IDialogService dialogService, 
         IMapper mapper)
     {
-        this.webHelper = webHelper;
         this.preferencesRepository = preferencesRepository;
         this.headingRepository = headingRepository;
         this.partFactory = partFactory;

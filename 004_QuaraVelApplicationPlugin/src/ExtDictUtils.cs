@@ -16,7 +16,7 @@ namespace QuaraVel.Application.Plugin
         /// Returns null when there is no extension dictionary or no record. Reading needs no
         /// document lock because nothing is written.
         /// </summary>
-        public static XElement GetXMLfromCADEntity(ObjectId id)
+        public static XElement GetXMLfromCADEntity(this ObjectId id)
         {
             using (Transaction trans = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager
                 .MdiActiveDocument.Database.TransactionManager.StartTransaction())

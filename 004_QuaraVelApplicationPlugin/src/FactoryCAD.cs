@@ -75,7 +75,7 @@ namespace QuaraVel.Application.Plugin
                 {
                   // Strips MText inline codes that begin with a backslash W and end with a
                   // semicolon, then turns MText paragraph breaks into real newlines.
-                  string pattern = @"\\\\W.*?;";
+                  string pattern = @"\\W.*?;";
                   blockCadModel.Name = Regex.Replace(mtext_content, pattern, string.Empty).Trim().Replace("\\P", Environment.NewLine);
                 }
                 blockCadModel.NameIsMTextAttribute = true;

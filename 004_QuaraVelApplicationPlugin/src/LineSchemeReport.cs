@@ -7,7 +7,6 @@ using System.Data;
 using System.Linq;
 using QuaraVel.Core.Entities;
 using QuaraVel.Resources;
-using QuaraVel.Infrastructure.Integrations;
 using QuaraVel.Application.Services;
 using Ninject;
 
@@ -50,9 +49,8 @@ namespace QuaraVel.Application.Plugin
             this.printPoleNames = printPoleNames;
             if (printSpanLengths)
             {
-                // This assigns the parameter, not the field set above, so the grid step used for
-                // drawing stays at the passed value.
-                gridUnit = 20;
+                // Span lengths need a wider grid step.
+                this.gridUnit = 20;
             }
 
             var userPoint = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.GetPoint(Res_Strings.ed_ChooseInsertPoint);

@@ -15,7 +15,7 @@ namespace QuaraVel.Application.Plugin
     {
         public void Draw(DataTable dataTable)
         {
-            var table = TableUtils.CreateCadTableFromData(dataTable, false);
+            var table = TableUtils.CreateCadTableFromData(dataTable, false, false);
             // Nine widths, so the data table must have at most nine columns.
             int[] wigths = { 25, 60, 60, 20, 35, 16, 20, 35, 16 };
             for (int i = 0; i < table.Columns.Count; i++)

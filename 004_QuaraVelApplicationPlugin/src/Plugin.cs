@@ -6,7 +6,6 @@ using QuaraVel.Core.Entities;
 using QuaraVel.Infrastructure.DataAccess;
 using QuaraVel.Infrastructure.DataAccess.MainDbRepos;
 using QuaraVel.Infrastructure.FileIO;
-using QuaraVel.Infrastructure.Integrations;
 using QuaraVel.Resources;
 using System;
 using System.IO;
@@ -59,7 +58,7 @@ namespace QuaraVel.Application.Plugin
 				var commandLine = kernel.Get<ICommandLine>();
 				commandLine.WriteText($"{environment.AssemblyProduct} v.{environment.AssemblyVersion} for {environment.CadName}");
 			}
-			catch (Exception e)
+			catch (System.Exception e)
 			{
 				Autodesk.AutoCAD.ApplicationServices.Core.Application.ShowAlertDialog(e.Message);
 				Autodesk.AutoCAD.ApplicationServices.Core.Application
@@ -117,8 +116,9 @@ namespace QuaraVel.Application.Plugin
 			string wrongLocationOneLowerCase = wrongLocationOne.ToLower();
 			string wrongLocationTwoLowerCase = wrongLocationTwo.ToLower();
 
-			bool isDllInWrongFolder = dllLocationLowerCase.StartsWith(wrongLocationOneLowerCase) ||
-									  dllLocationLowerCase.StartsWith(wrongLocationTwoLowerCase);
+			// A system without these folders gives empty paths, which every location starts with.
+			bool isDllInWrongFolder = wrongLocationOne != "" && dllLocationLowerCase.StartsWith(wrongLocationOneLowerCase) ||
+									  wrongLocationTwo != "" && dllLocationLowerCase.StartsWith(wrongLocationTwoLowerCase);
 
 			return isDllInWrongFolder;
 		}

@@ -47,7 +47,7 @@ namespace QuaraVel.Application.Plugin
         /// Returns the linetype name and its per-entity scale as one pair, matching the arguments
         /// of SetLineType.
         /// </summary>
-        public static (string, double) GetLineType(ObjectId id)
+        public static (string name, double scale) GetLineType(ObjectId id)
         {
             using (Transaction transaction = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.TransactionManager.StartTransaction())
             {

@@ -9,7 +9,6 @@ using QuaraVel.Core.Entities.Mapping;
 using QuaraVel.Infrastructure.DataAccess;
 using QuaraVel.Infrastructure.DataAccess.MainDbRepos;
 using QuaraVel.Infrastructure.FileIO;
-using QuaraVel.Infrastructure.Integrations;
 
 namespace QuaraVel.Application.Plugin
 {
@@ -29,7 +28,6 @@ namespace QuaraVel.Application.Plugin
             Kernel.Bind<ICommandLine>().To<CadCommandLine>();
             Kernel.Bind<IDialogService>().ToMethod(CreateDialogService).InSingletonScope();
             
-                Kernel.Bind<ApiClient>().ToMethod(_ => new ApiClient("https://dev.example")).InSingletonScope();
 
 
             // The three IRounding bindings are told apart only by name, so consumers must ask for
@@ -45,16 +43,13 @@ namespace QuaraVel.Application.Plugin
             Kernel.Bind<CADUtils>().ToSelf();
             Kernel.Bind<FactoryCAD>().ToSelf();
             Kernel.Bind<CadObserver>().ToSelf().InSingletonScope();
-            Kernel.Bind<PaletteSetManager>().ToSelf().InSingletonScope();
+            //Kernel.Bind<PaletteSetManager>().ToSelf().InSingletonScope(); // TEMP until the palette issue
             Kernel.Bind<StructureFactory>().ToSelf();
             Kernel.Bind<Commands>().ToSelf();
-            Kernel.Bind<WebHelper>().ToSelf();
-            Kernel.Bind<ExportToODF>().ToSelf();
             Kernel.Bind<ExportToExcel>().ToSelf();
             Kernel.Bind<ExportToWord>().ToSelf();
             Kernel.Bind<AutoPlacer>().ToSelf();
             Kernel.Bind<BomReportGenerator>().ToSelf();
-            Kernel.Bind<WorksReportGenerator>().ToSelf();
             Kernel.Bind<BomDwgReportGenerator>().ToSelf();
             Kernel.Bind<UserDbProvider>().ToSelf();
             Kernel.Bind<CultureSwitcher>().ToSelf().InSingletonScope();

@@ -127,7 +127,7 @@ namespace QuaraVel.Application.Plugin
         public void Draw(DataTable dataTable)
         {
             Table tr = TableUtils.CreateCadTableFromData(dataTable,
-                false, false, style: TableUtils.TableStyle.SLNormal);
+                false, false, styleName: TableUtils.TableStyle.SLNormal);
             int[] columnsWidth = new[] { 15, 65, 10, 25 };
             for (int i = 0; i < tr.Columns.Count; i++)
             {

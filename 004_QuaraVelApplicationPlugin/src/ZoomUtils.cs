@@ -1,9 +1,9 @@
 using System;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 // ReSharper disable once CheckNamespace
 namespace QuaraVel.Application.Plugin;
+using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 public static class ZoomUtils
 {

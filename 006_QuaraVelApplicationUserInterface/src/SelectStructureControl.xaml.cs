@@ -42,6 +42,11 @@ namespace QuaraVel.Application.UserInterface
             DataContext = datacontext;
         }
 
+        public SelectStructureControl(SelectStructureViewModel datacontext, bool isDark, string cadName) : this(datacontext)
+        {
+            PaletteTheme.Apply(this, isDark);
+        }
+
         #endregion
         
         #region Selecting structure

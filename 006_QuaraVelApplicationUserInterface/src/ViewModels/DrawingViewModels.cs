@@ -36,8 +36,11 @@ namespace QuaraVel.Application.UserInterface.ViewModels
             StructureSpecificator structureSpecificator, BomDwgReportGenerator bomDwgReportGenerator, CultureSwitcher cultureSwitcher,
             IMapper mapper, ICopyToMyPartsService copyToMyPartsService) : base(structure) { }
 
-        /// <summary>Raised when the user's structures changed.</summary>
-        public event Action UserDbIsChanged;
+        /// <summary>
+        /// For a change of the user's structures; this tab only shows the data, so it never
+        /// changes them.
+        /// </summary>
+        public event Action UserDbIsChanged { add { } remove { } }
 
         public void UpdateFromModel(StructureCadModel structure) => Update(structure);
     }
