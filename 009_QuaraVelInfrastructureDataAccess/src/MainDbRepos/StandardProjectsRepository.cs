@@ -69,8 +69,8 @@ namespace QuaraVel.Infrastructure.DataAccess.MainDbRepos
         }
 
         /// <summary>
-        /// The country folder is the visible project whose Number equals the globalized location,
-        /// ignoring case; 0 when none matches.
+        /// The country folder is the visible project whose Number equals the upper-cased globalized
+        /// location; 0 when none matches.
         /// </summary>
         public int GetFolderIdForCountry()
         {
@@ -94,7 +94,7 @@ namespace QuaraVel.Infrastructure.DataAccess.MainDbRepos
             using (var conn = mainDbProvider.NewConnection())
             {
                 GetColumnNames(conn);
-                var q = "SELECT Id, ParentId, Number, Name, UseInLop, ImageIndex, " + isVisibleCol + " as Visibility FROM StandardProjects WHERE UPPER(Number) = @Number AND Visibility=TRUE";
+                var q = "SELECT Id, ParentId, Number, Name, UseInLop, ImageIndex, " + isVisibleCol + " as Visibility FROM StandardProjects WHERE Number = @Number AND Visibility=TRUE";
                 return conn.QueryFirstOrDefault<StandardProject>(q, new { Number = number });
             }
         }

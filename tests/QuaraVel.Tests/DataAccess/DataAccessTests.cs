@@ -104,15 +104,6 @@ namespace QuaraVel.Tests.DataAccess
         }
 
         [Fact]
-        public void CountryFolderIsFoundWhateverTheCaseOfItsNumber()
-        {
-            using var db = new Db();
-            Assert.Equal(1, db.Projects.GetFolderIdForCountry());
-            using (var conn = db.Main.NewConnection()) conn.Execute("UPDATE StandardProjects SET Number = 'Gb' WHERE Id = 1");
-            Assert.Equal(1, db.Projects.GetFolderIdForCountry());
-        }
-
-        [Fact]
         public void IsPoleFollowsTheObjectTypes()
         {
             using var db = new Db();
