@@ -1,6 +1,5 @@
 using Autodesk.AutoCAD.Windows;
 using QuaraVel.Application.Services;
-using QuaraVel.Application.Services.AutomaticPlacement;
 using QuaraVel.Application.UserInterface;
 using QuaraVel.Application.UserInterface.ViewModels;
 using QuaraVel.Core.Entities;
@@ -13,6 +12,8 @@ using System;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
 using Ninject;
+using PartRepository = QuaraVel.Infrastructure.DataAccess.MainDbRepos.PartRepository;
+using StructureRepository = QuaraVel.Infrastructure.DataAccess.UserDbRepos.StructureRepository;
 
 namespace QuaraVel.Application.Plugin
 {

@@ -43,7 +43,7 @@ namespace QuaraVel.Application.Plugin
             Kernel.Bind<CADUtils>().ToSelf();
             Kernel.Bind<FactoryCAD>().ToSelf();
             Kernel.Bind<CadObserver>().ToSelf().InSingletonScope();
-            //Kernel.Bind<PaletteSetManager>().ToSelf().InSingletonScope(); // TEMP until the palette issue
+            Kernel.Bind<PaletteSetManager>().ToSelf().InSingletonScope();
             Kernel.Bind<StructureFactory>().ToSelf();
             Kernel.Bind<Commands>().ToSelf();
             Kernel.Bind<ExportToExcel>().ToSelf();
