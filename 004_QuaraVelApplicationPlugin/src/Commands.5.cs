@@ -228,8 +228,10 @@ namespace QuaraVel.Application.Plugin {
                     if (i == connectedPoles.Count - 1) {
                         conductorItem.Span = cadUtils.ConvertUnitsToMeters(conductorLength - conductorItem.PoleFromStartPointOfThisLine);
                         conductorItem.NextPoleHandle = null;
+                        Point2d pole = new Point2d(poleItem.Pole.X, poleItem.Pole.Y);
                         Point3d end = PolylineUtils.GetPolylineStartEndCoordinates(Converter.ToObjectId(conductor.Handle)).Item3;
-                        conductorItem.DirectionAngle = Converter.RadianToDegree(GetAngleFromX(new Point2d(poleItem.Pole.X, poleItem.Pole.Y), new Point2d(end.X, end.Y)));
+                        if (pole != new Point2d(end.X, end.Y))
+                            conductorItem.DirectionAngle = Converter.RadianToDegree(GetAngleFromX(pole, new Point2d(end.X, end.Y)));
                     } else {
                         LineSchemeItem nextPoleItem = connectedPoles[i + 1];
                         ConductorSchemeItem nextPoleConductorItem =
@@ -492,38 +494,45 @@ namespace QuaraVel.Application.Plugin {
 
                 // Создаём таблицу для переноса в MS Excel
                 DataTable report = CreateListOfCables2(conductors);
-                // The dialog opens in the drawing's folder, with the file name suggested by
-                // default.
-                Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog {
-                    Filter = "Excel (*.xlsx)|*.xlsx",
-                    FileName = "Кабельный журнал.xlsx",
-                    InitialDirectory = cadFacade.GetActiveDrawingDirectory()
-                };
+                SaveListOfCables(report);
+            }
+        }
 
-                // Открываем диалог на выбранный файл
-                if (dlg.ShowDialog() == true) {
-                    // Попытка перезаписать файл, который открыт в Excel
-                    if (System.IO.File.Exists(dlg.FileName) && !IOHelper.CanWrite(dlg.FileName)) {
-                        // An existing file that cannot be written, for example because it is open
-                        // in Excel, stops the export before anything is written.
-                        MessageBox.Show(Res_Strings.fileAccessDenied, Res_Strings.Export, MessageBoxButton.OK, MessageBoxImage.Warning);
-                        return;
-                    }
-                    string filePath = dlg.FileName;
+        /// <summary>
+        /// Asks for the workbook and writes the list there. It stands apart from the command, as
+        /// Confirm does, so that the selection runs even where the dialog's WPF types can't load.
+        /// </summary>
+        private void SaveListOfCables(DataTable report) {
+            // The dialog opens in the drawing's folder, with the file name suggested by
+            // default.
+            Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog {
+                Filter = "Excel (*.xlsx)|*.xlsx",
+                FileName = "Кабельный журнал.xlsx",
+                InitialDirectory = cadFacade.GetActiveDrawingDirectory()
+            };
 
-                    // Экспортируем таблицу в Excel файл по указанному пути
-                    ExportToExcel export = new ExportToExcel();
-                    try {
-                        export.DataTableToExcel(filePath, report);
-                        // Открываем Excel с выгруженным файлом
-                        IOHelper.OpenFileInDefaultApp(filePath);
-                    } catch (System.Exception e) {
-                        // Failures while writing or opening the file are shown to the user and not
-                        // passed up.
-                        MessageBox.Show(e.Message, Res_Strings.Error, MessageBoxButton.OK, MessageBoxImage.Error);
-                    }
+            // Открываем диалог на выбранный файл
+            if (dlg.ShowDialog() == true) {
+                // Попытка перезаписать файл, который открыт в Excel
+                if (System.IO.File.Exists(dlg.FileName) && !IOHelper.CanWrite(dlg.FileName)) {
+                    // An existing file that cannot be written, for example because it is open
+                    // in Excel, stops the export before anything is written.
+                    MessageBox.Show(Res_Strings.fileAccessDenied, Res_Strings.Export, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    return;
                 }
+                string filePath = dlg.FileName;
 
+                // Экспортируем таблицу в Excel файл по указанному пути
+                ExportToExcel export = new ExportToExcel();
+                try {
+                    export.DataTableToExcel(filePath, report);
+                    // Открываем Excel с выгруженным файлом
+                    IOHelper.OpenFileInDefaultApp(filePath);
+                } catch (System.Exception e) {
+                    // Failures while writing or opening the file are shown to the user and not
+                    // passed up.
+                    MessageBox.Show(e.Message, Res_Strings.Error, MessageBoxButton.OK, MessageBoxImage.Error);
+                }
             }
 
         }
