@@ -28,7 +28,7 @@ namespace QuaraVel.Application.Plugin
 			TrenchFactory trenchFactory, StandardProjectsRepository standardProjectsRepository, TreeViewFactory treeViewFactory, CategoryRepository categoryRepository,
 			PartRepository partRepository, ConductorRepository conductorRepository, HeadingRepository headingRepository,
 			PartFactory partFactory, WorkFactory workFactory, IObjectTypeRepository objectTypeRepository,
-			IDialogService dialogService, ICommandLine cadCommandLine, IViewModelFactory viewModelFactory, [Named("conductor")] IRounding rounding,
+			IDialogService dialogService, ICommandLine cadCommandLine, [Named("conductor")] IRounding rounding,
 			BomDwgReportGenerator bomDwgReportGenerator, CultureSwitcher cultureSwitcher, IRuntimeEnvironment environment, IMapper mapper, ICopyToMyPartsService copyToMyPartsService)
 		{
 			this.cadObserver = cadObserver;
@@ -49,7 +49,6 @@ namespace QuaraVel.Application.Plugin
 			this.objectTypeRepository = objectTypeRepository;
 			this.dialogService = dialogService;
 			this.cadCommandLine = cadCommandLine;
-			this.viewModelFactory = viewModelFactory;
 			this.rounding = rounding;
 			this.bomDwgReportGenerator = bomDwgReportGenerator;
 			this.cultureSwitcher = cultureSwitcher;
@@ -247,7 +246,7 @@ namespace QuaraVel.Application.Plugin
 		{
 			var vm = new StructureDrawingViewModel(structure, cadFacade, structureFactory, userDbStructureRepository,
 				partFactory, workFactory, standardProjectsRepository,
-				objectTypeRepository, dialogService, headingRepository, preferencesRepository, viewModelFactory,
+				objectTypeRepository, dialogService, headingRepository, preferencesRepository,
 				new StructureSpecificator(), bomDwgReportGenerator, cultureSwitcher, mapper, copyToMyPartsService);
 
 			// When the user database changes from the properties panel, the structure picker list
@@ -259,21 +258,21 @@ namespace QuaraVel.Application.Plugin
 
 		private ConductorDrawingViewModel GetConductorDrawingViewModel(ConductorCadModel conductor)
 		{
-			return new ConductorDrawingViewModel(conductor, partFactory, workFactory, conductorFactory, dialogService, viewModelFactory,
+			return new ConductorDrawingViewModel(conductor, partFactory, workFactory, conductorFactory, dialogService,
 				new ConductorSpecificator(rounding, preferencesRepository),
 				headingRepository, preferencesRepository, cadFacade, cultureSwitcher, copyToMyPartsService);
 		}
 
 		private TrenchDrawingViewModel GetTrenchDrawingViewModel(TrenchCadModel trench)
 		{
-			return new TrenchDrawingViewModel(trench, partFactory, workFactory, trenchFactory, dialogService, viewModelFactory,
+			return new TrenchDrawingViewModel(trench, partFactory, workFactory, trenchFactory, dialogService,
 				headingRepository, preferencesRepository, cadFacade, cultureSwitcher, copyToMyPartsService);
 		}
 
 		private LinearObjDrawingViewModel GetLinearObjDrawingViewModel(LinearObjCadModel linearObj)
 		{
 			return new LinearObjDrawingViewModel(linearObj, partFactory, workFactory,
-				dialogService, viewModelFactory, new LinearObjSpecificator(),
+				dialogService, new LinearObjSpecificator(),
 				headingRepository, preferencesRepository, cadFacade, cultureSwitcher, objectTypeRepository, copyToMyPartsService);
 		}
 
@@ -295,7 +294,6 @@ namespace QuaraVel.Application.Plugin
 		private readonly IObjectTypeRepository objectTypeRepository;
 		private readonly IDialogService dialogService;
 		private readonly ICommandLine cadCommandLine;
-		private readonly IViewModelFactory viewModelFactory;
 		private readonly IRounding rounding;
 		private readonly BomDwgReportGenerator bomDwgReportGenerator;
 		private readonly CultureSwitcher cultureSwitcher;

@@ -38,7 +38,6 @@ namespace QuaraVel.Application.Plugin
             Kernel.Bind<IRounding>().To<QuaraVel.Application.Services.RoundingForSchemeSpans>().Named("span");
             Kernel.Bind<IEditUserDBCommand>().To<EditUserDBCommand>();
             Kernel.Bind<ICopyToMyPartsService>().To<CopyToMyPartsService>();
-            Kernel.Bind<IViewModelFactory>().To<NinjectViewModelFactory>().InSingletonScope();
                 
             Kernel.Bind<CADUtils>().ToSelf();
             Kernel.Bind<FactoryCAD>().ToSelf();

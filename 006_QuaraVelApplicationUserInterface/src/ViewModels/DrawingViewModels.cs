@@ -32,15 +32,15 @@ namespace QuaraVel.Application.UserInterface.ViewModels
         public StructureDrawingViewModel(StructureCadModel structure, ICadFacade cadFacade, StructureFactory structureFactory,
             UserDbRepos.StructureRepository userDbStructureRepository, PartFactory partFactory, WorkFactory workFactory,
             StandardProjectsRepository standardProjectsRepository, IObjectTypeRepository objectTypeRepository, IDialogService dialogService,
-            HeadingRepository headingRepository, IPreferencesRepository preferencesRepository, IViewModelFactory viewModelFactory,
+            HeadingRepository headingRepository, IPreferencesRepository preferencesRepository,
             StructureSpecificator structureSpecificator, BomDwgReportGenerator bomDwgReportGenerator, CultureSwitcher cultureSwitcher,
             IMapper mapper, ICopyToMyPartsService copyToMyPartsService) : base(structure) { }
 
         /// <summary>
-        /// For a change of the user's structures; this tab only shows the data, so it never
-        /// changes them.
+        /// For a change of the user's structures; this tab only shows the data, so nothing raises
+        /// it yet.
         /// </summary>
-        public event Action UserDbIsChanged { add { } remove { } }
+        public event Action UserDbIsChanged;
 
         public void UpdateFromModel(StructureCadModel structure) => Update(structure);
     }
@@ -48,7 +48,7 @@ namespace QuaraVel.Application.UserInterface.ViewModels
     public class ConductorDrawingViewModel : DrawingViewModel
     {
         public ConductorDrawingViewModel(ConductorCadModel conductor, PartFactory partFactory, WorkFactory workFactory,
-            ConductorFactory conductorFactory, IDialogService dialogService, IViewModelFactory viewModelFactory,
+            ConductorFactory conductorFactory, IDialogService dialogService,
             ConductorSpecificator conductorSpecificator, HeadingRepository headingRepository, IPreferencesRepository preferencesRepository,
             ICadFacade cadFacade, CultureSwitcher cultureSwitcher, ICopyToMyPartsService copyToMyPartsService) : base(conductor) { }
 
@@ -58,7 +58,7 @@ namespace QuaraVel.Application.UserInterface.ViewModels
     public class TrenchDrawingViewModel : DrawingViewModel
     {
         public TrenchDrawingViewModel(TrenchCadModel trench, PartFactory partFactory, WorkFactory workFactory,
-            TrenchFactory trenchFactory, IDialogService dialogService, IViewModelFactory viewModelFactory,
+            TrenchFactory trenchFactory, IDialogService dialogService,
             HeadingRepository headingRepository, IPreferencesRepository preferencesRepository, ICadFacade cadFacade,
             CultureSwitcher cultureSwitcher, ICopyToMyPartsService copyToMyPartsService) : base(trench) { }
 
@@ -68,7 +68,7 @@ namespace QuaraVel.Application.UserInterface.ViewModels
     public class LinearObjDrawingViewModel : DrawingViewModel
     {
         public LinearObjDrawingViewModel(LinearObjCadModel linearObj, PartFactory partFactory, WorkFactory workFactory,
-            IDialogService dialogService, IViewModelFactory viewModelFactory, LinearObjSpecificator linearObjSpecificator,
+            IDialogService dialogService, LinearObjSpecificator linearObjSpecificator,
             HeadingRepository headingRepository, IPreferencesRepository preferencesRepository, ICadFacade cadFacade,
             CultureSwitcher cultureSwitcher, IObjectTypeRepository objectTypeRepository, ICopyToMyPartsService copyToMyPartsService)
             : base(linearObj) { }
