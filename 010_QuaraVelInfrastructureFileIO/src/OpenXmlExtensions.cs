@@ -16,9 +16,10 @@ namespace QuaraVel.Infrastructure.FileIO
         /// <param name="run">The run to format.</param>
         public static void SetBold(this Run run)
         {
-            // The typed setters put the properties where the schema wants them, before any text.
+            // Appending puts the new properties at the end of the run; a run that already has text
+            // children will then hold its properties after them.
             if (run.RunProperties == null)
-                run.RunProperties = new RunProperties();
+                run.Append(new RunProperties());
 
             var bold = run.RunProperties.Bold;
             if (bold == null)
@@ -26,7 +27,7 @@ namespace QuaraVel.Infrastructure.FileIO
                 // Setting Val explicitly writes true rather than relying on an absent value
                 // meaning on.
                 bold = new Bold { Val = OnOffValue.FromBoolean(true) };
-                run.RunProperties.Bold = bold;
+                run.RunProperties.Append(bold);
             }
             else
             {
@@ -43,7 +44,7 @@ namespace QuaraVel.Infrastructure.FileIO
         public static void SetUnderline(this Run run)
         {
             if (run.RunProperties == null)
-                run.RunProperties = new RunProperties();
+                run.Append(new RunProperties());
 
             // Reusing the existing Underline keeps one underline element per run, whatever style
             // it had before.
@@ -51,7 +52,7 @@ namespace QuaraVel.Infrastructure.FileIO
             if (underline == null)
             {
                 underline = new Underline { Val = UnderlineValues.Single };
-                run.RunProperties.Underline = underline;
+                run.RunProperties.Append(underline);
             }
             else
             {
