@@ -5,6 +5,7 @@ using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using ClosedXML.Excel;
+using Dapper;
 using Ninject;
 using QuaraVel.Application.Plugin;
 using QuaraVel.Application.UserInterface;
@@ -13,7 +14,6 @@ using QuaraVel.Core.Entities.Mapping;
 using QuaraVel.Infrastructure.DataAccess;
 using QuaraVel.Infrastructure.FileIO;
 using Xunit;
-using UserDbRepos = QuaraVel.Infrastructure.DataAccess.UserDbRepos;
 
 namespace QuaraVel.Tests.Plugin
 {
@@ -35,6 +35,8 @@ namespace QuaraVel.Tests.Plugin
             Assert.Contains("QuaraVel v.1.0.0.0 for AutoCAD", addIn.Started);
             Assert.DoesNotContain("Program Files", addIn.Started);
             Assert.True(File.Exists(Path.Combine(Path.GetTempPath(), "maindatabase")));
+            using var user = addIn.Kernel.Get<UserDbProvider>().NewConnection();
+            Assert.Equal(1L, user.ExecuteScalar<long>("SELECT count(*) FROM pragma_table_info('Parts') WHERE name = 'UseInLop'"));
         }
 
         [Fact]
@@ -109,6 +111,7 @@ namespace QuaraVel.Tests.Plugin
         {
             var cables = new[] { addIn.Conductor("AAAC-50", "2", 0, 10, 50, 10), addIn.Conductor("ABC-4x70", "1", 0, 0, 100, 0) };
             var output = addIn.Run("ESMT_LIST_OF_CABLES_2", string.Join(" ", cables));
+            Assert.Contains("2 found", output);
             Assert.Contains("Error: Could not load file or assembly 'PresentationFramework", output);
 
             // What follows the dialog, from the selected cables to the written workbook.
@@ -125,25 +128,11 @@ namespace QuaraVel.Tests.Plugin
         }
 
         [Fact]
-        public void ImportUserDatabaseReachesItsFileDialogThenTheLibraryGoesIntoTheUserDb()
+        public void ImportUserDatabaseReachesItsFileDialog()
         {
+            // What follows the dialog, the library going into the user DB, is DataAccessTests' import.
             var output = addIn.Run("ESMT_IMPORT_USER_DATABASE");
             Assert.Contains("Error: Could not load file or assembly 'PresentationFramework", output);
-
-            // What follows the dialog, with the add-in's user DB repositories.
-            var file = Path.Combine(addIn.Resources, "library.xml");
-            File.WriteAllText(file, @"<userDataBase><version>2.0</version>
-  <userElements><DocumentElement><userElements><id_element>MY-1</id_element><longName>My bracket</longName><unit>шт.</unit></userElements></DocumentElement></userElements>
-  <blocks><Element type=""pole10"" name=""MY-POLE"" number="""" blockName=""P10_1"" program=""QuaraVel"">
-    <Specification name=""FirstTable""><Item name=""MY-1"" count=""2"" sendInSpecification=""true"" comment="""" /></Specification>
-  </Element></blocks></userDataBase>");
-            var library = new UserDatabase(file);
-            foreach (var structure in library.Structures) addIn.Kernel.Get<UserDbRepos.StructureRepository>().Insert(structure);
-            var parts = addIn.Kernel.Get<IMapper>().Map<IEnumerable<UserPart>, IEnumerable<QuaraVel.Core.Entities.Models.UserDB.Part>>(library.Parts);
-            addIn.Kernel.Get<UserDbRepos.PartRepository>().Insert(parts);
-
-            Assert.Equal("P10_1", addIn.Kernel.Get<UserDbRepos.StructureRepository>().Get("MY-POLE").BlockName);
-            Assert.Equal("My bracket", addIn.Kernel.Get<UserDbRepos.PartRepository>().Get("MY-1").LongName);
         }
 
         [Fact]

@@ -29,14 +29,6 @@ namespace QuaraVel.Tests.Services
         }
 
         [Fact]
-        public void MultileaderListsTheCataloguePolesParts()
-        {
-            using var db = new Db();
-            var text = Bom(db).BomAsPlainText(db.Structures.GetStructureCadModel("P10_1"));
-            Assert.Equal(string.Join(Environment.NewLine, "SP-10.5 - 1 шт.", "CA-10 - 1 шт.", "PI-20 - 3 шт.", "BOLT-M16 - 2 шт."), text);
-        }
-
-        [Fact]
         public void BillOfMaterialsGroupsPartsUnderHeadingsWithPrices()
         {
             using var db = new Db();

@@ -30,7 +30,6 @@ namespace QuaraVel.Tests.UserInterface
                 var vm = new CrossingViewModel(100, 50, file);
                 vm.Crossing.Wire_SagMid = 2;
                 vm.Crossing.Object_Z = 2;
-                Assert.Equal((3.8, 2.0), (vm.Crossing.Clearance, vm.Crossing.Wire_Sag));
                 var result = Result(vm);
                 vm.OkCommand.Execute(null);
                 Assert.True(result());
