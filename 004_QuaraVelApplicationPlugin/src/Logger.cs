@@ -17,7 +17,20 @@ namespace QuaraVel.Application.Plugin
         public static string AppId { get; set; }
         public static string FilePath => Path.Combine(Path.GetTempPath(), "QuaraVel.log");
 
+        /// <summary>
+        /// The configuration is built on the first call after IsOn was set, when AppVersion and
+        /// AppId are known, and kept until IsOn changes.
+        /// </summary>
         public static NLog.Logger GetLogger()
+        {
+            if (configuredFor != IsOn)
+                Configure();
+            return factory.GetLogger("QuaraVel");
+        }
+
+        private static bool? configuredFor;
+
+        private static void Configure()
         {
             var config = new LoggingConfiguration(factory);
             if (IsOn)
@@ -30,7 +43,7 @@ namespace QuaraVel.Application.Plugin
                 config.AddRuleForAllLevels(file);
             }
             factory.Configuration = config;
-            return factory.GetLogger("QuaraVel");
+            configuredFor = IsOn;
         }
     }
 }
