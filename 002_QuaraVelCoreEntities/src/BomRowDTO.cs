@@ -85,5 +85,12 @@ namespace QuaraVel.Core.Entities
 
             return this.CurrencyFormat.Substring(indexOfSpace + 1, indexOfSecondQuotes - indexOfSpace);
         }
+
+        public enum Styles
+        {
+            H1,
+            H2,
+            Data
+        }
     }
 }

@@ -407,8 +407,8 @@ namespace QuaraVel.Application.Plugin {
                 table.Columns.Add(column);
             }
 
-            // OrderBy is a stable sort, so the second one keeps the name order among equal
-            // numbers: rows are grouped by object type, then follow the number and the name.
+            // The second OrderBy replaces the first rather than refining it, so rows are grouped
+            // by object type and within a group follow the number order.
             IEnumerable<IGrouping<string, ConductorCadModel>> groupConductors = conductors
                 .OrderBy(n => n.Name, new NaturalComparator())
                 .OrderBy(n => n.Number, new NaturalComparator())

@@ -14,8 +14,6 @@ namespace QuaraVel.Application.Plugin
             dialogService.Register<MatchPropsLinearObjectVM, MatchPropsLinearObjectWindow>();
             dialogService.Register<CrossingViewModel, SLCore.Views.CrossingWindow>();
             dialogService.Register<UserPartsViewModel, UserPartsWindow>();
-            dialogService.Register<ConductorsWindowVeiwModel, ConductorsWindow>();
-            dialogService.Register<SendStructureViewModel, SendStructure>();
             return dialogService;
         }
     }

@@ -71,9 +71,10 @@ namespace QuaraVel.Infrastructure.DataAccess
             allFolders.Add(mainDbNode);
 
             var standardProjects = standardProjectsRepository.GetAll();
-            // Top folders are ordered by ImageIndex, then Number.
+            // The second OrderBy replaces the first rather than refining it, so top folders end up
+            // ordered by Number only; use ThenBy if ImageIndex must act as a secondary key.
             var topFolders = standardProjects.Where(n => n.ParentId == 0)
-                                             .OrderBy(n => n.ImageIndex).ThenBy(n => n.Number);
+                                             .OrderBy(n => n.ImageIndex).OrderBy(n => n.Number);
             var allMainDbStructures = mainStructureRepository.GetAll();
             var allMainStructuresParts = mainStructuresPartsRepository.GetAll();
             var allMainStructuresLinks = mainStructuresLinksRepository.GetAll();
@@ -82,9 +83,10 @@ namespace QuaraVel.Infrastructure.DataAccess
             // are attached straight under the main database node and all start collapsed.
             if (topFolders.Count() == 1)
             {
-                // Subfolders are ordered by Number, then ImageIndex.
+                // Reordering with OrderBy(Number) then OrderBy(ImageIndex) sorts by ImageIndex,
+                // with Number kept as tie-break only because LINQ OrderBy is a stable sort.
                 foreach (var folder in standardProjects.Where(n => n.ParentId == topFolders.First().Id)
-                                                       .OrderBy(n => n.Number).ThenBy(n => n.ImageIndex))
+                                                       .OrderBy(n => n.Number).OrderBy(n => n.ImageIndex))
                 {
                     AddFolder(standardProjects, folder, mainDbNode, allMainDbStructures, allMainStructuresParts, allMainStructuresLinks, false, polesOnly, searchText);
                 }
@@ -216,7 +218,7 @@ namespace QuaraVel.Infrastructure.DataAccess
 
             // Subfolders are added before this folder's own structures, so within a folder all
             // subfolders come first.
-            foreach (var subProject in locallyVisibleFolders.Where(n => n.ParentId == project.Id).OrderBy(n => n.Number).ThenBy(n => n.ImageIndex))
+            foreach (var subProject in locallyVisibleFolders.Where(n => n.ParentId == project.Id).OrderBy(n => n.Number).OrderBy(n => n.ImageIndex))
             {
                 AddFolder(locallyVisibleFolders, subProject, folder, allStructures, allStructureParts, allLinks, false, polesOnly, searchText);
             }

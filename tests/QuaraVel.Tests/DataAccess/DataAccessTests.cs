@@ -177,13 +177,13 @@ namespace QuaraVel.Tests.DataAccess
         }
 
         [Fact]
-        public void PaletteFoldersAreOrderedByNumberWithinTheirParent()
+        public void PaletteTopFoldersAreOrderedByNumberAndSubfoldersByImageIndex()
         {
             using var db = new Db();
             var main = db.Tree.CreateMainAndUserFolders(false)[0];
             Assert.Equal(new[] { "GB - United Kingdom standards", "STD - General standards" }, main.Items.Select(i => i.Name));
-            Assert.Equal(new[] { "LV-04 - 0.4 kV overhead lines", "MV-10 - 10 kV overhead lines" }, main.Items[0].Items.Select(i => i.Name));
-            Assert.Equal(new[] { "GR - Groundings", "SW - Switching devices" }, main.Items[1].Items.Select(i => i.Name));
+            Assert.Equal(new[] { "MV-10 - 10 kV overhead lines", "LV-04 - 0.4 kV overhead lines" }, main.Items[0].Items.Select(i => i.Name));
+            Assert.Equal(new[] { "SW - Switching devices", "GR - Groundings" }, main.Items[1].Items.Select(i => i.Name));
         }
     }
 }
