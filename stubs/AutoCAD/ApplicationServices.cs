@@ -18,7 +18,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         };
         public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
         public static object GetSystemVariable(string name) => variables.TryGetValue(name, out var v) ? v : throw new Runtime.Exception(ErrorStatus.InvalidInput);
-        public static void SetSystemVariable(string name, object value) => variables[name] = value;
         /// <summary>No dialog here: the message goes to standard output.</summary>
         public static void ShowAlertDialog(string message) => Console.Out.WriteLine($"{Environment.NewLine}[Alert] {message}");
     }
@@ -26,14 +25,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
 namespace Autodesk.AutoCAD.ApplicationServices
 {
-    public static class Application
-    {
-        public static DocumentCollection DocumentManager => Core.Application.DocumentManager;
-        public static object GetSystemVariable(string name) => Core.Application.GetSystemVariable(name);
-        public static void SetSystemVariable(string name, object value) => Core.Application.SetSystemVariable(name, value);
-        public static void ShowAlertDialog(string message) => Core.Application.ShowAlertDialog(message);
-    }
-
     public class DocumentCollectionEventArgs : EventArgs
     {
         public DocumentCollectionEventArgs(Document document) { Document = document; }
@@ -53,7 +44,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
             set { active = value; if (value != null) DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value)); }
         }
         public event DocumentCollectionEventHandler DocumentActivated;
-        public event DocumentCollectionEventHandler DocumentToBeDestroyed;
+        /// <summary>Never raised: the stand-in closes no document (the add-in subscribes to it all the same).</summary>
+        public event DocumentCollectionEventHandler DocumentToBeDestroyed { add { } remove { } }
 
         /// <summary>A new drawing (from the template drawing when one is named), made the active document.</summary>
         public Document Add(string templateFileName)
@@ -73,13 +65,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         private Document Activate(Document d) { documents.Add(d); MdiActiveDocument = d; return d; }
 
-        internal void Close(Document d)
-        {
-            DocumentToBeDestroyed?.Invoke(this, new DocumentCollectionEventArgs(d));
-            documents.Remove(d);
-            if (active == d) MdiActiveDocument = documents.Count > 0 ? documents[documents.Count - 1] : null;
-        }
-
         public IEnumerator GetEnumerator() => documents.GetEnumerator();
     }
 
@@ -95,7 +80,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public Editor Editor { get; }
         public string Name { get; private set; }
         public DocumentLock LockDocument() => new DocumentLock();
-        public void CloseAndDiscard() => Core.Application.DocumentManager.Close(this);
         /// <summary>Queued for the command line: it runs after the current command, as if typed (a space ends a word; ^C is dropped).</summary>
         public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand) => Editor.Send(command);
         public event EventHandler ImpliedSelectionChanged;

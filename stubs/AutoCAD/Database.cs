@@ -32,8 +32,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Handle(long value) { Value = value; }
         public long Value { get; }
         public override string ToString() => Value.ToString("X");
-        public static bool operator ==(Handle a, Handle b) => a.Value == b.Value;
-        public static bool operator !=(Handle a, Handle b) => a.Value != b.Value;
         public override bool Equals(object o) => o is Handle h && h.Value == Value;
         public override int GetHashCode() => Value.GetHashCode();
     }
@@ -116,7 +114,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             MinPoint = new Point3d(Math.Min(MinPoint.X, p.X), Math.Min(MinPoint.Y, p.Y), Math.Min(MinPoint.Z, p.Z));
             MaxPoint = new Point3d(Math.Max(MaxPoint.X, p.X), Math.Max(MaxPoint.Y, p.Y), Math.Max(MaxPoint.Z, p.Z));
         }
-        public void AddExtents(Extents3d e) { AddPoint(e.MinPoint); AddPoint(e.MaxPoint); }
         /// <summary>Replaces the box by the box around its eight transformed corners.</summary>
         public void TransformBy(Matrix3d m)
         {
@@ -349,7 +346,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private readonly List<Transaction> stack = new List<Transaction>();
         internal TransactionManager(Database db) { this.db = db; }
         public Transaction TopTransaction => stack.LastOrDefault();
-        public int NumberOfActiveTransactions => stack.Count;
         public Transaction StartTransaction() { var t = new Transaction(this, db); stack.Add(t); return t; }
         internal void Pop(Transaction t) => stack.Remove(t);
     }
@@ -425,12 +421,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal ObjectId ExtDict;
         internal List<string> contexts = new List<string>();
 
-        public Database Database => db;
         public ObjectId ObjectId => db == null ? ObjectId.Null : new ObjectId(this);
         public ObjectId Id => ObjectId;
         public Handle Handle => new Handle(handle);
         internal DBObject OwnerObject => Owner.obj;
-        public bool IsErased => erased;
         public ObjectId ExtensionDictionary => ExtDict;
 
         public void CreateExtensionDictionary()
@@ -449,7 +443,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         public void UpgradeOpen() => db?.TransactionManager.TopTransaction?.written.Add(this);
-        public void Erase() => Erase(true);
         public void Erase(bool erasing)
         {
             db?.TransactionManager.TopTransaction?.Keep(this);
@@ -477,7 +470,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal SymbolTableRecord Find(string name) => Records.Where(i => !i.IsErased).Select(i => (SymbolTableRecord)i.obj)
             .FirstOrDefault(r => string.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase));
         public bool Has(string key) => Find(key) != null;
-        public bool Has(ObjectId id) => Records.Contains(id) && !id.IsErased;
         public ObjectId this[string key] => Find(key)?.ObjectId ?? throw new Exception(ErrorStatus.KeyNotFound);
         public ObjectId Add(SymbolTableRecord value)
         {
@@ -503,7 +495,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class LayerTableRecord : SymbolTableRecord
     {
         public bool IsLocked { get; set; }
-        public Colors.Color Color { get; set; } = Colors.Color.FromColorIndex(Colors.ColorMethod.ByAci, 7);
     }
 
     public class LinetypeTableRecord : SymbolTableRecord { }
@@ -546,7 +537,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private int IndexOf(string key) => Entries.FindIndex(e => string.Equals(e.Key, key, StringComparison.OrdinalIgnoreCase) && !e.Id.IsErased);
         public int Count => Entries.Count(e => !e.Id.IsErased);
         public bool Contains(string entryName) => IndexOf(entryName) >= 0;
-        public bool Contains(ObjectId id) => Entries.Any(e => e.Id == id && !id.IsErased);
         public ObjectId GetAt(string entryName) { int i = IndexOf(entryName); return i >= 0 ? Entries[i].Id : throw new Exception(ErrorStatus.KeyNotFound); }
         public ObjectId SetAt(string searchKey, DBObject newValue)
         {

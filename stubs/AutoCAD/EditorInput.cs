@@ -141,7 +141,6 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         private readonly TypedValue[] values;
         public SelectionFilter(TypedValue[] value) { values = value; }
-        public TypedValue[] GetFilter() => values;
         internal bool Matches(Entity e) { int i = 0; return Group(e, ref i, "and"); }
         private bool Group(Entity e, ref int i, string op)
         {

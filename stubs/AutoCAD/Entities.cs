@@ -78,10 +78,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>The linetype must be loaded in the entity's (or the working) drawing.</summary>
         public string Linetype { get => linetype; set => linetype = Known(d => d.LinetypeTableId, value); }
         public Color Color { get; set; } = Color.FromColorIndex(ColorMethod.ByLayer, 256);
-        public int ColorIndex { get => Color.ColorIndex; set => Color = Color.FromColorIndex(ColorMethod.ByAci, (short)value); }
         public LineWeight LineWeight { get; set; } = LineWeight.ByLayer;
         public double LinetypeScale { get; set; } = 1;
-        public ObjectId BlockId => Owner;
 
         private string Known(Func<Database, ObjectId> table, string name)
         {
@@ -361,8 +359,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         private readonly BlockReference owner;
         internal AttributeCollection(BlockReference owner) { this.owner = owner; }
-        public int Count => owner.Attributes.Count(i => !i.IsErased);
-        public ObjectId this[int index] => owner.Attributes.Where(i => !i.IsErased).ElementAt(index);
         public ObjectId AppendAttribute(AttributeReference attributeToAdd)
         {
             (owner.db ?? throw new Exception(ErrorStatus.InvalidInput)).Add(attributeToAdd, owner);
@@ -378,7 +374,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private readonly BlockTableRecord.DynamicProperty definition;
         internal DynamicBlockReferenceProperty(BlockReference owner, BlockTableRecord.DynamicProperty definition) { this.owner = owner; this.definition = definition; }
         public string PropertyName => definition.Name;
-        public string Description => definition.Name;
         public bool ReadOnly => definition.ReadOnly;
         public DynamicBlockReferencePropertyUnitsType UnitsType => definition.UnitsType;
         /// <summary>A double for angles, distances and areas, else text.</summary>
@@ -403,8 +398,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private readonly List<DynamicBlockReferenceProperty> items;
         internal DynamicBlockReferencePropertyCollection(BlockReference owner) =>
             items = (owner.Definition?.DynamicProperties ?? new List<BlockTableRecord.DynamicProperty>()).Select(d => new DynamicBlockReferenceProperty(owner, d)).ToList();
-        public int Count => items.Count;
-        public DynamicBlockReferenceProperty this[int index] => items[index];
         public IEnumerator<DynamicBlockReferenceProperty> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -537,8 +530,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId DimensionStyle { get; set; }
         public double Dimlfac { get; set; } = 1;
         public double Dimtxt { get; set; } = 2.5;
-        /// <summary>The measured length, times Dimlfac.</summary>
-        public abstract double Measurement { get; }
         internal override void Defaults(Database d) => DimensionStyle = d.Dimstyle;
     }
 
@@ -547,7 +538,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point3d XLine1Point { get; set; }
         public Point3d XLine2Point { get; set; }
         public Point3d DimLinePoint { get; set; }
-        public override double Measurement => XLine1Point.DistanceTo(XLine2Point) * Dimlfac;
         public override void TransformBy(Matrix3d m) { XLine1Point = XLine1Point.TransformBy(m); XLine2Point = XLine2Point.TransformBy(m); DimLinePoint = DimLinePoint.TransformBy(m); }
         internal override IEnumerable<Point3d> ExtentPoints()
         {
@@ -564,7 +554,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point3d XLine2Point { get; set; }
         public Point3d DimLinePoint { get; set; }
         private Vector3d Dir => new Vector3d(Math.Cos(Rotation), Math.Sin(Rotation), 0);
-        public override double Measurement => Math.Abs((XLine2Point - XLine1Point).DotProduct(Dir)) * Dimlfac;
         public override void TransformBy(Matrix3d m)
         {
             Rotation = Turn(Rotation, Vector3d.ZAxis, m).angle;

@@ -12,7 +12,6 @@ namespace Autodesk.AutoCAD.Geometry
         public double Y { get; }
         public Vector2d GetVectorTo(Point2d p) => p - this;
         public static Vector2d operator -(Point2d a, Point2d b) => new Vector2d(a.X - b.X, a.Y - b.Y);
-        public static Point2d operator +(Point2d a, Vector2d v) => new Point2d(a.X + v.X, a.Y + v.Y);
         public static bool operator ==(Point2d a, Point2d b) => (a - b).Length <= 1e-10;
         public static bool operator !=(Point2d a, Point2d b) => !(a == b);
         public override bool Equals(object o) => o is Point2d p && p == this;
@@ -40,7 +39,6 @@ namespace Autodesk.AutoCAD.Geometry
         public double Z { get; }
         public static Point3d Origin => new Point3d(0, 0, 0);
         public double DistanceTo(Point3d p) => (p - this).Length;
-        public Vector3d GetVectorTo(Point3d p) => p - this;
         public Point3d TransformBy(Matrix3d m) => m.Apply(X, Y, Z, 1);
         public Point2d Convert2d(Plane plane)
         {
@@ -59,7 +57,6 @@ namespace Autodesk.AutoCAD.Geometry
         public override int GetHashCode() => HashCode.Combine(X, Y, Z);
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Point3d operator +(Point3d a, Vector3d v) => new Point3d(a.X + v.X, a.Y + v.Y, a.Z + v.Z);
-        public static Point3d operator -(Point3d a, Vector3d v) => new Point3d(a.X - v.X, a.Y - v.Y, a.Z - v.Z);
         public static bool operator ==(Point3d a, Point3d b) => (a - b).Length <= 1e-10;
         public static bool operator !=(Point3d a, Point3d b) => !(a == b);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0},{1},{2})", X, Y, Z);
@@ -93,7 +90,6 @@ namespace Autodesk.AutoCAD.Geometry
         public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Vector3d operator -(Vector3d a) => a * -1;
         public static Vector3d operator *(Vector3d a, double f) => new Vector3d(a.X * f, a.Y * f, a.Z * f);
-        public static Vector3d operator *(double f, Vector3d a) => a * f;
         public static bool operator ==(Vector3d a, Vector3d b) => (a - b).Length <= 1e-10;
         public static bool operator !=(Vector3d a, Vector3d b) => !(a == b);
         public override bool Equals(object o) => o is Vector3d v && v == this;
@@ -208,7 +204,6 @@ namespace Autodesk.AutoCAD.Geometry
 
     public class Plane
     {
-        public Plane() : this(Point3d.Origin, Vector3d.ZAxis) { }
         public Plane(Point3d origin, Vector3d normal) { PointOnPlane = origin; Normal = normal.GetNormal(); }
         public Point3d PointOnPlane { get; }
         public Vector3d Normal { get; }
@@ -231,7 +226,6 @@ namespace Autodesk.AutoCAD.Geometry
         public LineSegment2d(Point2d start, Point2d end) { StartPoint = start; EndPoint = end; }
         public Point2d StartPoint { get; }
         public Point2d EndPoint { get; }
-        public double Length => (EndPoint - StartPoint).Length;
     }
 
     public class LineSegment3d

@@ -165,18 +165,15 @@ namespace Autodesk.AutoCAD.Windows
         internal object Content { get; }
     }
 
-    /// <summary>Keeps its tabs and its shown/hidden state; there is no window.</summary>
+    /// <summary>Keeps its shown/hidden state; there is no window.</summary>
     public class PaletteSet
     {
-        private readonly List<Palette> palettes = new List<Palette>();
         private bool visible;
         public PaletteSet(string name, string cmd, Guid toolId) { Name = name; }
         public string Name { get; set; }
-        public int Count => palettes.Count;
-        public Palette this[int index] => palettes[index];
         public Palette AddVisual(string name, System.Windows.Media.Visual control) => Add(name, (object)control);
         public Palette Add(string name, System.Windows.Forms.Control control) => Add(name, (object)control);
-        private Palette Add(string name, object content) { var p = new Palette(name, content); palettes.Add(p); return p; }
+        private Palette Add(string name, object content) => new Palette(name, content);
         public bool Visible
         {
             get => visible;

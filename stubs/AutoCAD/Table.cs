@@ -10,8 +10,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public enum CellAlignment { TopLeft = 1, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight }
     public enum CellMargins { Top = 1, Left = 2, Bottom = 4, Right = 8 }
-    public enum GridLineType { InvalidGridLine = 0, HorizontalTop = 1, HorizontalInside = 2, HorizontalBottom = 4, VerticalLeft = 8, VerticalInside = 16, VerticalRight = 32, HorizontalGridLines = 7, VerticalGridLines = 56, AllGridLines = 63 }
-    public enum RowType { DataRow = 1, TitleRow = 2, HeaderRow = 4 }
     public enum RotationAngle { DegreesUnknown = -1, Degrees000 = 0, Degrees090 = 1, Degrees180 = 2, Degrees270 = 3 }
     public enum TableBreakFlowDirection { Right = 1, Vertical = 2, Left = 4 }
     [Flags] public enum TableBreakOptions { None = 0, EnableBreaking = 1, RepeatTopLabels = 2, RepeatBottomLabels = 4, AllowManualPositions = 8, AllowManualHeights = 16 }
@@ -136,7 +134,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             get => table.NumRows == 0 ? null : table.CellList[table.Index(0, index)].Alignment;
             set { for (int r = 0; r < table.NumRows; r++) table.SetAlignment(r, index, value ?? CellAlignment.MiddleCenter); }
         }
-        public CellBorders Borders => new CellBorders(table, $"column {index}");
     }
 
     public class Cell
@@ -166,15 +163,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         internal CellBorders(Table table, string key)
         {
-            Top = new CellBorder(table, key + " Top"); Bottom = new CellBorder(table, key + " Bottom"); Left = new CellBorder(table, key + " Left");
-            Right = new CellBorder(table, key + " Right"); Horizontal = new CellBorder(table, key + " Horizontal"); Vertical = new CellBorder(table, key + " Vertical");
+            Top = new CellBorder(table, key + " Top"); Bottom = new CellBorder(table, key + " Bottom"); Right = new CellBorder(table, key + " Right");
         }
         public CellBorder Top { get; }
         public CellBorder Bottom { get; }
-        public CellBorder Left { get; }
         public CellBorder Right { get; }
-        public CellBorder Horizontal { get; }
-        public CellBorder Vertical { get; }
     }
 
     public class CellBorder
