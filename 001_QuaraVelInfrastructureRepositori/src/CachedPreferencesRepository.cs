@@ -53,7 +53,14 @@ namespace QuaraVel.Infrastructure.Repositories {
                 using (var fileStream = File.OpenRead(environment.ConfigurationFilePath))
                 {
                     var serializer = new XmlSerializer(typeof(Preferences));
-                    result = serializer.Deserialize(fileStream) as Preferences;
+                    try
+                    {
+                        result = serializer.Deserialize(fileStream) as Preferences;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        result = null;
+                    }
                 }
             }
             // The location is kept before any replacement so that a file with no usable UserID can

@@ -47,7 +47,14 @@ namespace QuaraVel.Infrastructure.DataAccess
                 using (var stream = File.OpenRead(environment.ConfigurationFilePath))
                 {
                     var xmlSerializer = new XmlSerializer(typeof(Preferences));
-                    res = xmlSerializer.Deserialize(stream) as Preferences;
+                    try
+                    {
+                        res = xmlSerializer.Deserialize(stream) as Preferences;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        res = null;
+                    }
                 }
             }
 

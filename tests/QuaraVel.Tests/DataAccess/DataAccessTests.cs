@@ -114,6 +114,17 @@ namespace QuaraVel.Tests.DataAccess
         }
 
         [Fact]
+        public void ASettingsFileCutShortFallsBackToTheDefaults()
+        {
+            using var db = new Db();
+            var saved = File.ReadAllText(db.ConfigurationFilePath);
+            File.WriteAllText(db.ConfigurationFilePath, saved.Substring(0, saved.Length / 2));
+            var preferences = new CachedPreferencesRepository(db).GetPreferences();
+            Assert.False(string.IsNullOrWhiteSpace(preferences.UserID));
+            Assert.NotEqual("GB", preferences.Location);
+        }
+
+        [Fact]
         public void MigrateUpAddsTheColumnsOnceOnTheTemplate()
         {
             using var db = new Db(migrate: false);
