@@ -62,8 +62,8 @@ namespace QuaraVel.Core.Entities
             HeadingUserValue = xData.Element("HeadingUserValue").Value;
 
 
-            // Parts sharing an Id are merged into one entry by summing quantities, so each Id
-            // appears at most once.
+            // Parts sharing an Id are merged into one entry by summing quantities and joining
+            // formulas, so each Id appears at most once.
             foreach (var xPart in xData.Element("Parts").Elements("Part"))
             {
 
@@ -94,6 +94,7 @@ namespace QuaraVel.Core.Entities
                 else
                 {
                     fpart.Quantity += part.Quantity;
+                    fpart.Formula = fpart.Formula + "+" + part.Formula;
                 }
             }
 

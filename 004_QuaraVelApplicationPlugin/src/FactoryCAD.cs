@@ -190,12 +190,14 @@ namespace QuaraVel.Application.Plugin
           part.Formula = part.Quantity.ToString(CultureInfo.GetCultureInfo("en-US")); // Формула - по умолчанию равна количеству, но с . вместо ,
         }
 
-        // Items with the same name are merged by adding quantities, for example counts 2 and 3
-        // give one part of 5. The first item's formula, flag and comment are kept.
+        // Items with the same name are merged by adding quantities and joining formulas, for
+        // example counts 2 and 3 give one part of 5 with formula "2+3". The first item's flag and
+        // comment are kept.
         var existedPart = blockCadModel.Parts.FirstOrDefault(n => n.Id == part.Id);
         if (existedPart != null)
         {
           existedPart.Quantity += part.Quantity;
+          existedPart.Formula = existedPart.Formula + "+" + part.Formula;
         }
         else
         {
