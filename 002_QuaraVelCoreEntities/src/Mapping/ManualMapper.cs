@@ -109,8 +109,7 @@ namespace QuaraVel.Core.Entities.Mapping
             // UserPart -> Part derivation
             if (source is UserPart userPart && destinationType == typeof(Part))
             {
-                // Always marked as a user part that is used in the bill of materials, whatever the
-                // source holds.
+                // Always marked as a user part; the bill-of-materials flag follows the source.
                 return new Part
                 {
                     Id = userPart.Id,
@@ -119,7 +118,7 @@ namespace QuaraVel.Core.Entities.Mapping
                     Supplier = userPart.Supplier,
                     Unit = userPart.Unit,
                     Weight = userPart.Weight,
-                    UseInTheBOM = true,
+                    UseInTheBOM = userPart.UseInLop,
                     Id_default_heading = userPart.Id_default_heading,
                     IsUserPart = true,
                     Comment = string.Empty
