@@ -33,6 +33,11 @@ namespace QuaraVel.Core.Entities
             double y0 = 0;
             double x1 = 0;
             double y1 = 0;
+            if (X.Length > 0 && x >= X[X.Length - 1])
+            {
+                return Y[X.Length - 1];
+            }
+
             // Takes the first segment whose right end is above x.
             for (int i = 1; i < X.Count(); i++)
             {
@@ -46,8 +51,8 @@ namespace QuaraVel.Core.Entities
                 }
             }
 
-            // If x is not below any X[i] after the first, all four values stay 0 and this divides
-            // 0 by 0, giving NaN.
+            // Only with fewer than two X values can all four values stay 0; this then divides 0
+            // by 0, giving NaN.
             var result = y0 + ((y1 - y0) * (x - x0)) / (x1 - x0);
             return result;
         }
