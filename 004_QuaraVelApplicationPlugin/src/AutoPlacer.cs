@@ -216,7 +216,7 @@ namespace QuaraVel.Application.Plugin
 					// The span next to the start of the route, or next to a vertex whose angle
 					// needs an anchor or intermediate pole, uses MaxSpanAnc. Only angles that call
 					// for an angular intermediate pole use MaxSpanAngularInt.
-					if (v == 0 || Math.Abs(rotationAngles[v]) > variant.MaxAngularIntermediateAngle || Math.Abs(rotationAngles[v]) <= variant.MaxIntermediateAngle)
+					if (v == startVertex || Math.Abs(rotationAngles[v]) > variant.MaxAngularIntermediateAngle || Math.Abs(rotationAngles[v]) <= variant.MaxIntermediateAngle)
 					{
 						firstSpanPreferedInternalLength = variant.MaxSpanAnc;
 					}
@@ -225,9 +225,9 @@ namespace QuaraVel.Application.Plugin
 						firstSpanPreferedInternalLength = variant.MaxSpanAngularInt;
 					}
 
-					// Same rule for the vertex at the far end of the segment; the last polyline
-					// vertex always counts as an anchor end.
-					if (v + 1 == pline.NumberOfVertices - 1 || Math.Abs(rotationAngles[v + 1]) > variant.MaxAngularIntermediateAngle || Math.Abs(rotationAngles[v + 1]) <= variant.MaxIntermediateAngle)
+					// Same rule for the vertex at the far end of the segment; the end of the route
+					// always counts as an anchor end.
+					if (v + 1 == endVertex || Math.Abs(rotationAngles[v + 1]) > variant.MaxAngularIntermediateAngle || Math.Abs(rotationAngles[v + 1]) <= variant.MaxIntermediateAngle)
 					{
 						secondSpanPreferedInternalLength = variant.MaxSpanAnc;
 					}
