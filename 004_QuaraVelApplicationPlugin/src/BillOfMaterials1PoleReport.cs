@@ -46,6 +46,7 @@ namespace QuaraVel.Application.Plugin
             table.DeleteRows(table.Rows.Count() - 1, 1);
 
             var k = 0;
+            string font = FontUtils.GetCurrentFont();
             // Parts are sorted by Number before grouping, so headings come in order of their first
             // part and parts stay numbered within each heading.
             var heads = from n in bom.OrderBy(n => n.Number)
@@ -53,13 +54,13 @@ namespace QuaraVel.Application.Plugin
 
             foreach (var head in heads) // Объявление переменной под названием head.
             {
-                // Each heading gets an empty spacer row, then a bold heading row in column 1. \B
-                // and \b are MText bold on and off.
+                // Each heading gets an empty spacer row, then a bold heading row in column 1, bold
+                // through the \f font code of the current font with b1.
                 k++;
                 table.InsertRows(k, 8, 1);
                 k++;
                 table.InsertRows(k, 8, 1);
-                table.Cells[k, 1].TextString = "\\B" + head.Key + "\\b";
+                table.Cells[k, 1].TextString = "{\\f" + font + "|b1;" + head.Key + "}";
                 table.Cells[k, 1].Alignment = DatabaseServices.CellAlignment.MiddleLeft;
 
                 foreach (var part in head)

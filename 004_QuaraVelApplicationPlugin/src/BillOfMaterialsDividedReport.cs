@@ -64,6 +64,7 @@ namespace QuaraVel.Application.Plugin
 
             // Data starts below the header and one or two summary rows.
             var currentRow = 2;
+            string font = FontUtils.GetCurrentFont();
 
             if (structuresAreGrouped)
                 currentRow = 3;
@@ -73,7 +74,7 @@ namespace QuaraVel.Application.Plugin
                 table.InsertRows(currentRow, 8.0, 1);
                 currentRow++;
                 table.InsertRows(currentRow, 8.0, 1);
-                table.Cells[currentRow, 0].TextString = "\\B" + rowGroup.Key + "\\b";
+                table.Cells[currentRow, 0].TextString = "{\\f" + font + "|b1;" + rowGroup.Key + "}";
                 currentRow++;
                 foreach (var row in rowGroup)
                 {
@@ -82,7 +83,7 @@ namespace QuaraVel.Application.Plugin
                     {
                         // The second-to-last column is written in bold.
                         if ((j == (table.Columns.Count - 2)))
-                            table.Cells[currentRow, j].TextString = "\\B" + row.ItemArray[j + startColumn].ToString() + "\\b";
+                            table.Cells[currentRow, j].TextString = "{\\f" + font + "|b1;" + row.ItemArray[j + startColumn].ToString() + "}";
                         else
                             table.Cells[currentRow, j].TextString = row.ItemArray[j + startColumn].ToString();
                     }

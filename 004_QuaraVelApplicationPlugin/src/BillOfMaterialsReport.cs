@@ -106,22 +106,22 @@ namespace QuaraVel.Application.Plugin
         }
 
         /// <summary>
-        /// Header rows are bold and underlined and Group rows only bold, through the \B and \L
-        /// inline text codes, and both fill just the number and name columns. Other rows fill all
+        /// Header rows are bold and underlined and Group rows only bold, through the \f font code
+        /// with bold set and the \L inline text code, and both fill just the number and name columns. Other rows fill all
         /// nine columns.
         /// </summary>
         private void FillBomRow(Table cadTable, BomRowDTO bomRowDTO, int curRowNumber, string font)
         {
             if(bomRowDTO.Style == RowStyle.Header)
             {
-                cadTable.Cells[curRowNumber, 0].TextString = "\\B"+bomRowDTO.Number+"\\b";
-                cadTable.Cells[curRowNumber, 1].TextString = "\\B\\L" + bomRowDTO.LongName + "\\l\\b";
+                cadTable.Cells[curRowNumber, 0].TextString = "{\\f" + font + "|b1;" + bomRowDTO.Number + "}";
+                cadTable.Cells[curRowNumber, 1].TextString = "{\\f" + font + "|b1;\\L" + bomRowDTO.LongName + "\\l}";
                 cadTable.Cells[curRowNumber, 1].Alignment = CellAlignment.MiddleLeft;
             }
             else if (bomRowDTO.Style == RowStyle.Group)
             {
-                cadTable.Cells[curRowNumber, 0].TextString = "\\B" + bomRowDTO.Number+"\\b";
-                cadTable.Cells[curRowNumber, 1].TextString = "\\B" + bomRowDTO.LongName+"\\b";
+                cadTable.Cells[curRowNumber, 0].TextString = "{\\f" + font + "|b1;" + bomRowDTO.Number + "}";
+                cadTable.Cells[curRowNumber, 1].TextString = "{\\f" + font + "|b1;" + bomRowDTO.LongName + "}";
                 cadTable.Cells[curRowNumber, 1].Alignment = CellAlignment.MiddleLeft;
             }
             else

@@ -49,6 +49,7 @@ namespace QuaraVel.Application.Plugin
              * и условимся что все высоты по минимуму должны быть одинаковы
              */
             int curRowNum = 0;
+            string font = FontUtils.GetCurrentFont();
             foreach (var workDTO in workDTOs)
             {
                 if (workDTO.Style == RowStyle.Header)
@@ -59,8 +60,8 @@ namespace QuaraVel.Application.Plugin
                     cadTable.InsertRows(curRowNum, 8, 1);
                     curRowNum++;
                     cadTable.InsertRows(curRowNum, 8, 1);
-                    cadTable.Cells[curRowNum, 0].TextString = "\\B"+ workDTO.Number+"\\b";
-                    cadTable.Cells[curRowNum, 1].TextString = "\\B\\L"+ workDTO.Name+ "\\l\\b";
+                    cadTable.Cells[curRowNum, 0].TextString = "{\\f" + font + "|b1;" + workDTO.Number + "}";
+                    cadTable.Cells[curRowNum, 1].TextString = "{\\f" + font + "|b1;\\L" + workDTO.Name + "\\l}";
                     cadTable.Cells[curRowNum, 1].Alignment = CellAlignment.MiddleLeft;
                 }
                 else if (workDTO.Style == RowStyle.Group)
@@ -69,16 +70,16 @@ namespace QuaraVel.Application.Plugin
                     cadTable.InsertRows(curRowNum, 8, 1);
                     curRowNum++;
                     cadTable.InsertRows(curRowNum, 8, 1);
-                    cadTable.Cells[curRowNum, 0].TextString = "\\B" + workDTO.Number+"\\b";
-                    cadTable.Cells[curRowNum, 1].TextString = "\\B\\L" + workDTO.Name+"\\l\\b";
+                    cadTable.Cells[curRowNum, 0].TextString = "{\\f" + font + "|b1;" + workDTO.Number + "}";
+                    cadTable.Cells[curRowNum, 1].TextString = "{\\f" + font + "|b1;\\L" + workDTO.Name + "\\l}";
                     cadTable.Cells[curRowNum, 1].Alignment = CellAlignment.MiddleLeft;
                 }
                 else if(workDTO.Style == RowStyle.NonePricedWithCode)
                 {
                     curRowNum++;
                     cadTable.InsertRows(curRowNum, 8, 1);
-                    cadTable.Cells[curRowNum, 0].TextString = "\\B" + workDTO.Number+"\\b"; 
-                    cadTable.Cells[curRowNum, 1].TextString = "\\B" + workDTO.Name+"\\b";
+                    cadTable.Cells[curRowNum, 0].TextString = "{\\f" + font + "|b1;" + workDTO.Number + "}"; 
+                    cadTable.Cells[curRowNum, 1].TextString = "{\\f" + font + "|b1;" + workDTO.Name + "}";
                     cadTable.Cells[curRowNum, 1].Alignment = CellAlignment.MiddleLeft;
                 }
                 else
