@@ -213,9 +213,13 @@ namespace QuaraVel.Application.Plugin
             if (pl.NumberOfVertices >= 2)
             {
                 // Arc mode resumes if the segment ending at the new last vertex is an arc. With
-                // fewer than two vertices the mode is left as it was.
+                // fewer than two vertices line mode is restored.
                 var bulge = pl.GetBulgeAt(pl.NumberOfVertices - 2);
                 _isArcSeg = bulge != 0;
+            }
+            else
+            {
+                _isArcSeg = false;
             }
         }
 

@@ -39,7 +39,8 @@ namespace QuaraVel.Tests.Palette
         {
             var tab = addIn.Kernel.Get<SelectLinearObjectViewModel>();
             var conductor = tab.Items[0].Items[0].Items.OfType<ConductorLeaf>().First().Name;
-            Editor.Input = new StringReader("0,0\n100,0\n100,50\n\n");
+            // Arc mode picked after the start point, then undone back to it: the start point is picked again.
+            Editor.Input = new StringReader("0,0\nArc\nUndo\n10,0\n100,0\n100,50\n\n");
             tab.InsertConductor.Execute(conductor);
 
             var line = Assert.Single(addIn.Entities<Polyline>());
