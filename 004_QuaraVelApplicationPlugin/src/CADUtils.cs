@@ -207,9 +207,9 @@ namespace QuaraVel.Application.Plugin
                     // Add the new object to the block table record and the transaction
                     btrSpace.AppendEntity(br);
                     tr.AddNewlyCreatedDBObject(br, true);
-                    // Non-annotative blocks receive the current annotation scale context so that
+                    // Annotative blocks receive the current annotation scale context so that
                     // their attributes follow the drawing's annotation scale.
-                    if (btr.Annotative == AnnotativeStates.False)
+                    if (btr.Annotative == AnnotativeStates.True)
                     {
                         // This serves to sync our attribute scale with the block's annotation scales.
                         ObjectContextCollection contextCollection = db.ObjectContextManager.GetContextCollection("ACDB_ANNOTATIONSCALES");
