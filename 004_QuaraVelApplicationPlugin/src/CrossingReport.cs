@@ -299,9 +299,9 @@ namespace QuaraVel.Application.Plugin
 
         private Spline CreateSpline(Point3dCollection points, Color conductorColor)
         {
-            // Degree 0 with fit tolerance 0 makes the spline pass through every sag point. The
+            // Order 4 (cubic) with fit tolerance 0 makes the spline pass through every sag point. The
             // collection needs enough points to define a curve.
-            var spline = new Spline(points, 0, 0.0);
+            var spline = new Spline(points, 4, 0.0);
             spline.SetDatabaseDefaults();
             spline.LineWeight = LineWeight.LineWeight035;
             if (conductorColor != null)
