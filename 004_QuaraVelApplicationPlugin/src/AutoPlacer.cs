@@ -646,6 +646,8 @@ namespace QuaraVel.Application.Plugin
 
 			e.Context.DrawContext.Geometry.Draw(verticalLine);
 			e.Context.DrawContext.Geometry.Draw(horizontalLine);
+			verticalLine.Dispose();
+			horizontalLine.Dispose();
 		}
 
 		/// <summary>

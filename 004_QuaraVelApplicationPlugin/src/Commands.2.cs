@@ -200,6 +200,9 @@ public partial class Commands
             var lineH = new Line(new Point3d(cPt.X - x, cPt.Y, cPt.Z), new Point3d(cPt.X + x, cPt.Y, cPt.Z));
             e.Context.DrawContext.Geometry.Draw(lineV);
             e.Context.DrawContext.Geometry.Draw(lineH);
+            line.Dispose();
+            lineV.Dispose();
+            lineH.Dispose();
         }
         catch (System.Exception exception)
         {

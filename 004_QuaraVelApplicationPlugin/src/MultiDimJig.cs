@@ -58,13 +58,15 @@ namespace QuaraVel.Application.Plugin
       {
         // These dimensions are temporary and are only drawn for the preview, never added to the
         // database.
-        AlignedDimension dimension = new AlignedDimension();
-        dimension.SetDatabaseDefaults();
-        dimension.XLine1Point = points[i];
-        dimension.XLine2Point = points[i + 1];
-        dimension.DimLinePoint = point;
-        dimension.DimensionStyle = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.Dimstyle;
-        draw.Geometry.Draw(dimension);
+        using (AlignedDimension dimension = new AlignedDimension())
+        {
+          dimension.SetDatabaseDefaults();
+          dimension.XLine1Point = points[i];
+          dimension.XLine2Point = points[i + 1];
+          dimension.DimLinePoint = point;
+          dimension.DimensionStyle = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database.Dimstyle;
+          draw.Geometry.Draw(dimension);
+        }
       }
 
       return true;
