@@ -68,6 +68,10 @@ namespace QuaraVel.Application.Plugin
                 // Always detached, even on error or cancel, so that the static handler does not
                 // keep drawing a stale preview.
                 editor.PointMonitor -= new PointMonitorEventHandler(TableUtils.MyInputMonitor);
+                if (tempCadTable != null)
+                {
+                    tempCadTable.Dispose();
+                }
                 tempCadTable = null;
             }
         }
