@@ -85,7 +85,11 @@ namespace QuaraVel.Application.Services {
                 if (File.Exists(path_temp)) {
                     var fileInfo = new FileInfo(path_temp);
                     if (fileInfo.Length > 1024) {
-                        File.Replace(path_temp, path, path_backup);
+                        if (File.Exists(path)) {
+                            File.Replace(path_temp, path, path_backup);
+                        } else {
+                            File.Move(path_temp, path);
+                        }
                         return true;
                     }
                 }
@@ -171,10 +175,10 @@ namespace QuaraVel.Application.Services {
             cadCommandLine.WriteMessage("--------------------------");
             int count = 0;
             foreach (var item in userParts) {
-                var postdata = "user_id=" + this.preferencesRepository.GetPreferences().UserID + "&" + "email=" + this.preferencesRepository.GetPreferences().Email + "&"
-                    + string.Format("id_default_heading={0}", item.Id_default_heading) + "&" + "id_element=" + item.ID_element + "&" + "longName=" + item.LongName + "&"
-                    + "language=" + this.preferencesRepository.GetPreferences().Culture.TwoLetterISOLanguageName + "&" + "code=" + item.Code + "&" + "originFactory=" + item.Supplier + "&"
-                    + "unit=" + item.Unit + "&" + "weight=" + item.Weight.ToString(new CultureInfo("en-US"));
+                var postdata = "user_id=" + this.preferencesRepository.GetPreferences().UserID + "&" + "email=" + WebUtility.UrlEncode(this.preferencesRepository.GetPreferences().Email) + "&"
+                    + string.Format("id_default_heading={0}", item.Id_default_heading) + "&" + "id_element=" + WebUtility.UrlEncode(item.ID_element) + "&" + "longName=" + WebUtility.UrlEncode(item.LongName) + "&"
+                    + "language=" + this.preferencesRepository.GetPreferences().Culture.TwoLetterISOLanguageName + "&" + "code=" + WebUtility.UrlEncode(item.Code) + "&" + "originFactory=" + WebUtility.UrlEncode(item.Supplier) + "&"
+                    + "unit=" + WebUtility.UrlEncode(item.Unit) + "&" + "weight=" + item.Weight.ToString(new CultureInfo("en-US"));
                 string res = Post(postdata);
                 if (res != "OK") {
                     count++;
