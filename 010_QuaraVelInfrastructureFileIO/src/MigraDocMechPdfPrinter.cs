@@ -147,10 +147,10 @@ namespace QuaraVel.Infrastructure.FileIO
         {
             // WriteLn continues the last paragraph with a line break only while it is a "Normal"
             // paragraph. After a heading it opens a new "Normal" paragraph, so body text never
-            // takes on heading formatting. A section with no paragraph yet has no LastParagraph to
-            // test.
-            Paragraph p = document.LastSection.LastParagraph;
-            if (p.Style == "Normal")
+            // takes on heading formatting. The same happens when the section is empty or ends
+            // with a table.
+            Paragraph p = document.LastSection.Elements.LastObject as Paragraph;
+            if (p != null && p.Style == "Normal")
             {
                 p.AddLineBreak();
             }
@@ -168,9 +168,10 @@ namespace QuaraVel.Infrastructure.FileIO
         /// <param name="txt">Текст.</param>
         public void Write(string txt)
         {
-            // Text always goes into the section's last paragraph. A WriteHeader call in between
-            // redirects later Write output into that heading's paragraph.
-            Paragraph p = document.LastSection.LastParagraph;
+            // Text goes into the section's last element when it is a paragraph, else into a new
+            // one. A WriteHeader call in between redirects later Write output into that heading's
+            // paragraph.
+            Paragraph p = document.LastSection.Elements.LastObject as Paragraph ?? document.LastSection.AddParagraph();
 
             // Text with no marker at all is added in one piece. This skips the loop and the final
             // AddText.
@@ -798,7 +799,7 @@ namespace QuaraVel.Infrastructure.FileIO
             table.Rows[2].Cells[IceRegionStep + 1].MergeRight = IceRegionStep - 1;
             table.Rows[2].Cells[2 * IceRegionStep + 1].MergeRight = IceRegionStep - 1;
             table.Rows[2].Cells[3 * IceRegionStep + 1].MergeRight = IceRegionStep - 1;
-            table.Rows[2].Cells[4 * IceRegionStep].MergeRight = IceRegionStep - 1;
+            table.Rows[2].Cells[4 * IceRegionStep].MergeRight = 0;
             table.Rows[3].Cells[1].MergeRight = ColumnCount - 1;
             // The block title rows span the full width, including the title column. Hence the
             // merge is by ColumnCount and not ColumnCount − 1.

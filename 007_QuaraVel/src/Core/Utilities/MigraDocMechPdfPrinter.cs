@@ -122,15 +122,14 @@ namespace QuaraVel.Core.Utilities
         /// <summary>
         /// Starts a new logical line. If the last paragraph is already "Normal" body text, a line
         /// break is added to it, so consecutive lines share one paragraph. After a heading, a fresh
-        /// "Normal" paragraph is opened so the text does not take the heading style. This needs a
-        /// section with at least one paragraph, which the constructor and the heading and table
-        /// writers provide.
+        /// "Normal" paragraph is opened so the text does not take the heading style. The same
+        /// happens when the section is empty or ends with a table.
         /// </summary>
         public void WriteLn(string txt)
         {
-            Paragraph par = document.LastSection.LastParagraph;
+            Paragraph par = document.LastSection.Elements.LastObject as Paragraph;
 
-            if (par.Style == "Normal")
+            if (par != null && par.Style == "Normal")
             {
                 par.AddLineBreak();
             }
@@ -151,7 +150,7 @@ namespace QuaraVel.Core.Utilities
         /// </summary>
         public void Write(string txt)
         {
-            Paragraph par = document.LastSection.LastParagraph;
+            Paragraph par = document.LastSection.Elements.LastObject as Paragraph ?? document.LastSection.AddParagraph();
 
             if (txt.Contains("^[") || txt.Contains("_["))
             {
@@ -737,7 +736,7 @@ namespace QuaraVel.Core.Utilities
             table.Rows[2].Cells[columnCount + 1].MergeRight = columnCount - 1;
             table.Rows[2].Cells[2 * columnCount + 1].MergeRight = columnCount - 1;
             table.Rows[2].Cells[3 * columnCount + 1].MergeRight = columnCount - 1;
-            table.Rows[2].Cells[4 * columnCount].MergeRight = columnCount - 1;
+            table.Rows[2].Cells[4 * columnCount].MergeRight = 0;
             table.Rows[3].Cells[1].MergeRight = ColumnTotalCount - 1;
             // Each block title spans the whole table, including the title column, so MergeRight is
             // the full 16.
