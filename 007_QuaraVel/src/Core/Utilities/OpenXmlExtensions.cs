@@ -14,7 +14,7 @@ namespace QuaraVel.Core.Utilities
             if (runProperties == null)
             {
                 runProperties = new RunProperties();
-                run.Append(runProperties);
+                run.PrependChild(runProperties);
             }
 
             // An existing Bold may carry false, so it is overwritten rather than skipped.
@@ -22,7 +22,7 @@ namespace QuaraVel.Core.Utilities
             if (boldProperties == null)
             {
                 boldProperties = new Bold {Val = true};
-                runProperties.Append(boldProperties);
+                runProperties.Bold = boldProperties;
             }
             else
             {
@@ -35,7 +35,7 @@ namespace QuaraVel.Core.Utilities
             if (runProperties == null)
             {
                 runProperties = new RunProperties();
-                run.Append(runProperties);
+                run.PrependChild(runProperties);
             }
 
             // An existing Underline of another style is replaced with Single.
