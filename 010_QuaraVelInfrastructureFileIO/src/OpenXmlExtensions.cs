@@ -16,10 +16,10 @@ namespace QuaraVel.Infrastructure.FileIO
         /// <param name="run">The run to format.</param>
         public static void SetBold(this Run run)
         {
-            // Appending puts the new properties at the end of the run; a run that already has text
-            // children will then hold its properties after them.
+            // Assigning through the typed property places the new properties first in the run,
+            // ahead of any text children it already holds.
             if (run.RunProperties == null)
-                run.Append(new RunProperties());
+                run.RunProperties = new RunProperties();
 
             var bold = run.RunProperties.Bold;
             if (bold == null)
@@ -27,7 +27,7 @@ namespace QuaraVel.Infrastructure.FileIO
                 // Setting Val explicitly writes true rather than relying on an absent value
                 // meaning on.
                 bold = new Bold { Val = OnOffValue.FromBoolean(true) };
-                run.RunProperties.Append(bold);
+                run.RunProperties.Bold = bold;
             }
             else
             {
@@ -44,7 +44,7 @@ namespace QuaraVel.Infrastructure.FileIO
         public static void SetUnderline(this Run run)
         {
             if (run.RunProperties == null)
-                run.Append(new RunProperties());
+                run.RunProperties = new RunProperties();
 
             // Reusing the existing Underline keeps one underline element per run, whatever style
             // it had before.
