@@ -16,7 +16,7 @@ using UserDB = QuaraVel.Core.Entities.Models.UserDB;
 namespace QuaraVel.Tests.DataAccess
 {
     /// <summary>
-    /// The shipped Resources/maindatabase (zip) and userdatabase.db, copied into a temp folder, with the 009 classes
+    /// The shipped Resources/maindatabase (zip) and userdatabase.db, copied into a temp folder, with the DataAccess classes
     /// joined as Registrations binds them; location "GB".
     /// </summary>
     public sealed class Db : IRuntimeEnvironment, ICommandLine, IDisposable

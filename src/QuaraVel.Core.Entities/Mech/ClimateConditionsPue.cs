@@ -6,9 +6,9 @@ namespace QuaraVel.Core.Entities.Mech
     public enum ClimateConditionsPue
     {
         WindIce, Wind, Ice, Tmin, Ta, Tmax, T15,
-        // The same cases under the names the side view (006 Mech/RightViewVM) uses.
+        // The same cases under the names the side view (UserInterface Mech/RightViewVM) uses.
         IceIndepended = Ice, HalfSafety = T15, MeanAnnual = Ta, Min = Tmin, Max = Tmax, WindIndepended = Wind,
-        // The names the crossing profile drawing (004 CrossingReport) gives the cases.
+        // The names the crossing profile drawing (Plugin CrossingReport) gives the cases.
         LowestTemperature = Tmin, MaxWind = Wind, MaxIce = Ice, MaxWindReliability = WindIce, MaxHeatLoad = Tmax,
         OptimalTemperature = Ta, LeastHeatLoad = T15,
     }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace QuaraVel.Core.Entities.Models.UserDB
 {
-    // Rows of the user database (userdatabase.db), read and written by the 009 user repositories; property names follow the SQL columns.
+    // Rows of the user database (userdatabase.db), read and written by the DataAccess user repositories; property names follow the SQL columns.
     public class Part
     {
         public string Id { get; set; }

@@ -2,7 +2,7 @@ using System;
 
 namespace QuaraVel.Core.Entities.Models.MainDB
 {
-    // Rows of the catalogue database (maindatabase), read by the 009 main repositories; property names follow the SQL columns and aliases.
+    // Rows of the catalogue database (maindatabase), read by the DataAccess main repositories; property names follow the SQL columns and aliases.
     public class Heading { public int Id { get; set; } public string Name { get; set; } public int Order { get; set; } }
 
     public class ObjectType { public string Id { get; set; } public string Name { get; set; } public int HeadingId { get; set; } public int Order { get; set; } public bool IsPole { get; set; } }

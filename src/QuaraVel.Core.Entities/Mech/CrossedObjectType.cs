@@ -11,10 +11,10 @@ namespace QuaraVel.Core.Entities.Mech
         NavigableRiver_IceLevel,
         NotNavigableRiver_WaterLevel,
         NotNavigableRiver_IceLevel,
-        // Cases of the mechanical calculation (006 Mech); PlaneGround is its name for Ground, and
+        // Cases of the mechanical calculation (UserInterface Mech); PlaneGround is its name for Ground, and
         // saved files may hold either (the alias stays last so it shifts no value).
         Road, WireJoint, WireJointRoad, WireJointIce, WireJointRoadIce,
         PlaneGround = Ground,
-        Conductor = Wire, // the name the crossing profile drawing (004 CrossingReport) uses
+        Conductor = Wire, // the name the crossing profile drawing (Plugin CrossingReport) uses
     }
 }

@@ -7,7 +7,7 @@ using SLCore.ViewModels;
 namespace QuaraVel.Application.UserInterface
 {
     /// <summary>
-    /// The crossing dialog: the 002 Crossing model with the width and distance measured in the
+    /// The crossing dialog: the Core.Entities Crossing model with the width and distance measured in the
     /// drawing and the other inputs last confirmed, kept in the crossing file.
     /// </summary>
     public class CrossingViewModel : BaseViewModel
