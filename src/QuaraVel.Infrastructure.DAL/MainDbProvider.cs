@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Data.RMSQLite;
+using System.Data.SQLite;
 using System.IO;
 using QuaraVel.Core.Entities;
 
