@@ -630,14 +630,14 @@ namespace QuaraVel.Application.Plugin
 			var vsize = e.Context.DrawContext.Viewport.GetNumPixelsInUnitSquare(new Point3d(0, 0, 0));
 			// About 15 pixels converted to drawing units, so the marker keeps its on-screen size
 			// at any zoom.
-			var height = 15 / vsize.X;
-			var width = 15 / vsize.Y;
+			var xArm = 15 / vsize.X;
+			var yArm = 15 / vsize.Y;
 
 			Point3d closestVertex = vertices[closestVertexIndex];
 
-			Line verticalLine = new Line(new Point3d(closestVertex.X, closestVertex.Y + width, closestVertex.Z), new Point3d(closestVertex.X, closestVertex.Y - width, closestVertex.Z));
+			Line verticalLine = new Line(new Point3d(closestVertex.X, closestVertex.Y + yArm, closestVertex.Z), new Point3d(closestVertex.X, closestVertex.Y - yArm, closestVertex.Z));
 
-			Line horizontalLine = new Line(new Point3d(closestVertex.X - height, closestVertex.Y, closestVertex.Z), new Point3d(closestVertex.X + height, closestVertex.Y, closestVertex.Z));
+			Line horizontalLine = new Line(new Point3d(closestVertex.X - xArm, closestVertex.Y, closestVertex.Z), new Point3d(closestVertex.X + xArm, closestVertex.Y, closestVertex.Z));
 
 
 			var col = Color.FromColor(System.Drawing.Color.Magenta);

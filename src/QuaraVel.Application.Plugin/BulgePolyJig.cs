@@ -168,9 +168,9 @@ namespace QuaraVel.Application.Plugin
                 }
                 else
                 {
-                    var ppp = pl.GetPoint3dAt(pl.NumberOfVertices - 3);
+                    var previousPoint = pl.GetPoint3dAt(pl.NumberOfVertices - 3);
                     // When the previous segment is straight, its own direction is used.
-                    dir = new Vector3d(pt.X - ppp.X, pt.Y - ppp.Y, pt.Z - ppp.Z);
+                    dir = new Vector3d(pt.X - previousPoint.X, pt.Y - previousPoint.Y, pt.Z - previousPoint.Z);
                 }
 
                 // Set the bulge

@@ -58,7 +58,7 @@ namespace QuaraVel.Application.Plugin
                     // All block geometry is relative to pole 1's ground at the origin. This is
                     // pole 2's ground height in that frame. For example, Pole1_Z = 120 and Pole2_Z
                     // = 123.5 give 3.5.
-                    var wire2_z = (model.Pole2_Z - model.Pole1_Z);
+                    var pole2GroundZ = (model.Pole2_Z - model.Pole1_Z);
                     // The sagging wire is drawn as a spline through eleven sampled points, with
                     // order 4 and zero fit tolerance.
                     var spline = new Spline(CreatePointCollection(model), 4, 0);
@@ -81,12 +81,12 @@ namespace QuaraVel.Application.Plugin
                     polyline.SetDatabaseDefaults();
                     polyline.AddVertexAt(0, new Point2d(0, 0), 0, 0, 0);
                     polyline.AddVertexAt(1, new Point2d(model.Object_DistanceToPole1, model.Object_Z - model.Pole1_Z), 0, 0, 0);
-                    polyline.AddVertexAt(2, new Point2d(model.Span, wire2_z), 0, 0, 0);
+                    polyline.AddVertexAt(2, new Point2d(model.Span, pole2GroundZ), 0, 0, 0);
                     btr.AppendEntity(polyline);
                     tr.AddNewlyCreatedDBObject(polyline, true);
 
                     // Pole 1 is drawn from its ground up to the wire height. Pole 2 below runs
-                    // from wire2_z to the wire, so its height is measured from its own ground.
+                    // from pole2GroundZ to the wire, so its height is measured from its own ground.
                     line = new Line(
                         new Point3d(0, 0, 0),
                         new Point3d(0, model.Wire_Z_onPole1, 0));
@@ -96,7 +96,7 @@ namespace QuaraVel.Application.Plugin
                     tr.AddNewlyCreatedDBObject(line, true);
 
                     line = new Line(
-                        new Point3d(model.Span, wire2_z, 0),
+                        new Point3d(model.Span, pole2GroundZ, 0),
                         new Point3d(model.Span, model.GetWire_Z(model.Span), 0));
                     line.SetDatabaseDefaults();
                     line.LineWeight = LineWeight.LineWeight100;
@@ -177,7 +177,7 @@ namespace QuaraVel.Application.Plugin
 
                     // Pole 2's vertical line in the stamp starts at pole 2's ground, not at y = 0.
                     line = new Line(
-                        new Point3d(model.Span, wire2_z, 0),
+                        new Point3d(model.Span, pole2GroundZ, 0),
                         new Point3d(model.Span, -84, 0));
                     line.SetDatabaseDefaults();
                     btr.AppendEntity(line);
@@ -196,9 +196,9 @@ namespace QuaraVel.Application.Plugin
                     btr.AppendEntity(text);
                     tr.AddNewlyCreatedDBObject(text, true);
 
-                    // Pole 2's label height adds wire2_z, because Wire_Z_onPole2 is measured from
+                    // Pole 2's label height adds pole2GroundZ, because Wire_Z_onPole2 is measured from
                     // pole 2's own ground.
-                    text = CreateText(string.Format(Res_Strings.cr_Number, model.Pole2_Number), model.Span - 2, wire2_z + model.Wire_Z_onPole2 + 3);
+                    text = CreateText(string.Format(Res_Strings.cr_Number, model.Pole2_Number), model.Span - 2, pole2GroundZ + model.Wire_Z_onPole2 + 3);
                     btr.AppendEntity(text);
                     tr.AddNewlyCreatedDBObject(text, true);
 
@@ -478,12 +478,12 @@ namespace QuaraVel.Application.Plugin
         private void DrawDimensions()
         {
             var ed = Application.DocumentManager.MdiActiveDocument.Editor;
-            var lineWeight = 0.2;
-            double simbol = 1;
+            var blockToLineTolerance = 0.2;
+            double angleTolerance = 1;
 
             // These options live for the whole command, so values set through the keyword carry
             // over to every later polyline pick.
-            bool isCompasIn = true;
+            bool polesOnly = true;
 
             // The loop keeps asking for polylines until the prompt ends with anything other than a
             // pick or the options keyword, such as Esc or Enter.
@@ -498,7 +498,7 @@ namespace QuaraVel.Application.Plugin
                 var result = ed.GetEntity(entityOptions);
                 if (result.Status == PromptStatus.Keyword)
                 {
-                    SetDimOptions(ref lineWeight, ref simbol, ref isCompasIn);
+                    SetDimOptions(ref blockToLineTolerance, ref angleTolerance, ref polesOnly);
                     continue;
                 }
                 if (result.Status != PromptStatus.OK)
@@ -507,7 +507,7 @@ namespace QuaraVel.Application.Plugin
                 }
                 // The picked point is converted to WCS before it is passed to the jig.
                 var p = Converter.ToWCS(result.PickedPoint);
-                JigDimensions(result.ObjectId, p, lineWeight, simbol, isCompasIn);
+                JigDimensions(result.ObjectId, p, blockToLineTolerance, angleTolerance, polesOnly);
             }
         }
     }

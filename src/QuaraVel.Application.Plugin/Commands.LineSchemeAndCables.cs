@@ -424,7 +424,7 @@ namespace QuaraVel.Application.Plugin {
                     string marka;
                     string section;
 
-                    string itemFcss = conductorSpecificator.CalcConductorLength(conductor).ToString();
+                    string lengthText = conductorSpecificator.CalcConductorLength(conductor).ToString();
 
                     if (spaceIndex == -1) {
                         marka = conductor.Name;
@@ -442,7 +442,7 @@ namespace QuaraVel.Application.Plugin {
 
                     // Values must follow the column order above; the last three columns are left
                     // empty.
-                    table.Rows.Add(conductor.Number, conductor.Start, conductor.End, marka, section, itemFcss, "", "", "");
+                    table.Rows.Add(conductor.Number, conductor.Start, conductor.End, marka, section, lengthText, "", "", "");
                 }
             }
 

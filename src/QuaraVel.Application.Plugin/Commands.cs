@@ -292,8 +292,8 @@ namespace QuaraVel.Application.Plugin
                 var templateCadModel = factoryCAD.CreateConductorCadModel(templateId);
                 templateCadModel.Handle = obj.Handle.ToString();
                 // Number and heading are blanked first, so a non-conductor target never receives
-                // the template's values when those options are off. Lines 267 and 268 then put
-                // back the target's own values if it already is a conductor.
+                // the template's values when those options are off. The conductor branch below then
+                // puts back the target's own values if it already is a conductor.
                 if (!matchVM.CopyNumber) templateCadModel.Number = string.Empty;
                 if (!matchVM.CopyHeadingUserValue) templateCadModel.HeadingUserValue = string.Empty;
 
@@ -488,7 +488,7 @@ namespace QuaraVel.Application.Plugin
             // Any status other than OK ends the command before the id or point is used.
             if (rst.Status != PromptStatus.OK) return;
             var preferences = preferencesRepository.GetPreferences();
-            var funPrecision = preferences.CoordsNumberOfDecimalPlaces;
+            var decimalPlaces = preferences.CoordsNumberOfDecimalPlaces;
             var type = cadUtils.GetTypesFromCADEntity(leaderedObject).type;
             switch (type)
             {
@@ -520,9 +520,9 @@ namespace QuaraVel.Application.Plugin
 
                         // The precision comes from the preferences. With 2 decimal places, 1234.5
                         // prints as "1234.50".
-                        var y = structure.Y.ToString($"F{funPrecision}");
-                        var x = structure.X.ToString($"F{funPrecision}");
-                        var z = structure.Z.ToString($"F{funPrecision}");
+                        var y = structure.Y.ToString($"F{decimalPlaces}");
+                        var x = structure.X.ToString($"F{decimalPlaces}");
+                        var z = structure.Z.ToString($"F{decimalPlaces}");
 
                         // The drawing Y value is printed as X and the drawing X value as Y. This
                         // follows the X_North/Y_East order of the export header. With CoordsPrintZ
@@ -538,19 +538,19 @@ namespace QuaraVel.Application.Plugin
                     leaderPoint = cadUtils.GetClosestPointOnLine(rst.PickedPoint.TransformBy(ed.CurrentUserCoordinateSystem), leaderedConductor.Handle);
                     // A number of "0", empty or whitespace is left out. Otherwise it is followed
                     // by "; ", e.g. "12; 3хName" when Multiplier is 3.
-                    var numbbber = leaderedConductor.Number == "0" || string.IsNullOrWhiteSpace(leaderedConductor.Number) ? string.Empty : $"{leaderedConductor.Number}; ";
+                    var numberPrefix = leaderedConductor.Number == "0" || string.IsNullOrWhiteSpace(leaderedConductor.Number) ? string.Empty : $"{leaderedConductor.Number}; ";
                     // Only multipliers above 1 get a prefix, so a single conductor shows just its
                     // name.
                     var multiplier = leaderedConductor.Multiplier > 1 ? $"{leaderedConductor.Multiplier}х" : string.Empty;
-                    var namme = $"{numbbber}{multiplier}{leaderedConductor.Name}";
+                    var conductorName = $"{numberPrefix}{multiplier}{leaderedConductor.Name}";
 
-                    var leaders = string.Empty;
+                    var lengths = string.Empty;
 
                     var conductorSpec = new ConductorSpecificator(rounding, preferencesRepository);
                     if (preferences.MLeaderShowConductorLength)
                     {
-                        var lengthh = conductorSpec.CalcConductorLength(leaderedConductor);
-                        leaders += $"L={lengthh} {Res_Strings.units_meter}";
+                        var conductorLength = conductorSpec.CalcConductorLength(leaderedConductor);
+                        lengths += $"L={conductorLength} {Res_Strings.units_meter}";
                     }
 
                     if (preferences.MLeaderShowPlanLength)
@@ -558,14 +558,14 @@ namespace QuaraVel.Application.Plugin
                         var planlen = conductorSpec.CalcPlanLength(leaderedConductor);
                         // A separator is added only when the conductor length already stands in
                         // front. For example: "L=120 m; Lplan=118 m".
-                        var semicolon = string.IsNullOrWhiteSpace(leaders) ? "" : "; ";
-                        leaders += $"{semicolon}L{Res_Strings.mLeaderSuffix}={planlen} {Res_Strings.units_meter}";
+                        var semicolon = string.IsNullOrWhiteSpace(lengths) ? "" : "; ";
+                        lengths += $"{semicolon}L{Res_Strings.mLeaderSuffix}={planlen} {Res_Strings.units_meter}";
                     }
                     // The name and lengths go on separate lines only when at least one length is
                     // shown.
-                    var endLine = string.IsNullOrWhiteSpace(leaders) ? "" : Environment.NewLine;
+                    var endLine = string.IsNullOrWhiteSpace(lengths) ? "" : Environment.NewLine;
 
-                    leaderText = $"{namme}{endLine}{leaders}";
+                    leaderText = $"{conductorName}{endLine}{lengths}";
                     break;
                 case SLGeneralType.Trench:
                     var leaderedTrench = factoryCAD.CreateTrenchCadModel(leaderedObject);

@@ -11,7 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Acaop = Autodesk.AutoCAD.ApplicationServices.Core.Application;
+using AcadApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace QuaraVel.Application.Plugin
 {
@@ -39,7 +39,7 @@ namespace QuaraVel.Application.Plugin
         {
             // Cancelling the point prompt ends the command before anything is created or any
             // transaction opens.
-            var promptResult = Acaop.DocumentManager.MdiActiveDocument.Editor.GetPoint(Res_Strings.ed_ChooseInsertPoint);
+            var promptResult = AcadApp.DocumentManager.MdiActiveDocument.Editor.GetPoint(Res_Strings.ed_ChooseInsertPoint);
             if (promptResult.Status != PromptStatus.OK)
                 return;
 
@@ -133,11 +133,11 @@ namespace QuaraVel.Application.Plugin
             var tablePoint = new Point3d(p1Bottom.X - 35 - 15, dimLinesPoint.Y - 5, dimLinesPoint.Z);
             ents.Add(CreateCrossingProfileTable(tablePoint, columnWides));
 
-            var cLpolePoint = new Point3d(p1Bottom.X, tablePoint.Y - 12.5, 0);
-            var cLcrossedObjectPoint = new Point3d(p2Bottom.X, tablePoint.Y - 12.5, 0);
-            ents.Add(CreateCircle(cLpolePoint, 1));
-            ents.Add(CreateCircle(cLcrossedObjectPoint, 1));
-            ents.Add(CreateLine(cLpolePoint, cLcrossedObjectPoint, lineWeight: LineWeight.ByLayer, lineType: CADUtils.LineType.Default));
+            var cLpole1Point = new Point3d(p1Bottom.X, tablePoint.Y - 12.5, 0);
+            var cLpole2Point = new Point3d(p2Bottom.X, tablePoint.Y - 12.5, 0);
+            ents.Add(CreateCircle(cLpole1Point, 1));
+            ents.Add(CreateCircle(cLpole2Point, 1));
+            ents.Add(CreateLine(cLpole1Point, cLpole2Point, lineWeight: LineWeight.ByLayer, lineType: CADUtils.LineType.Default));
 
             // Label rows are placed below the profile table's top edge by summing its heights: the
             // 15 + 15 terms are the heights set for rows 1 and 2, and the rest offsets into the
@@ -376,7 +376,7 @@ namespace QuaraVel.Application.Plugin
             dimension.DimLinePoint = dimLinePoint;
             // The active drawing's current dimension style is used, but text height and linear
             // factor are overridden per dimension.
-            dimension.DimensionStyle = Acaop.DocumentManager.MdiActiveDocument.Database.Dimstyle;
+            dimension.DimensionStyle = AcadApp.DocumentManager.MdiActiveDocument.Database.Dimstyle;
             dimension.Layer = cadUtils.MakeLayerForAnnotations();
             dimension.Dimtxt = 2.5;
             dimension.Dimlfac = dimlfac;
@@ -444,7 +444,7 @@ namespace QuaraVel.Application.Plugin
         /// </summary>
         private double GetTextRotationUCS(double textRotationWCS)
         {
-            var editor = Acaop.DocumentManager.MdiActiveDocument.Editor;
+            var editor = AcadApp.DocumentManager.MdiActiveDocument.Editor;
             // создаём вектор OX и Z. Ось Oz используется для возможной поддержки отрицательных углов
             var ox = new Vector3d(1, 0, 0);
             var iz = new Vector3d(0, 0, 1);
@@ -461,7 +461,7 @@ namespace QuaraVel.Application.Plugin
 
         private void DrawCrossingProfile(DBObjectCollection ents, Point3d point)
         {
-            var doc = Acaop.DocumentManager.MdiActiveDocument;
+            var doc = AcadApp.DocumentManager.MdiActiveDocument;
             var db = doc.Database;
             var ed = doc.Editor;
             using (doc.LockDocument())

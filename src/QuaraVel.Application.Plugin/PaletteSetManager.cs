@@ -100,8 +100,8 @@ namespace QuaraVel.Application.Plugin
 			var isDarkTheme = preferencesRepository.GetPreferences().IsDarkTheme;
 			// The fixed GUID lets the CAD host keep the palette's dock position and size between
 			// sessions; changing it loses that saved layout.
-			var Guid = "D61D0875-A507-4b73-8B5F-9266BEACD598";
-			paletteSet = new PaletteSet(Res_Strings.palette_name, "ESMT_SHOW_PALETTESET", new Guid(Guid));
+			var paletteId = "D61D0875-A507-4b73-8B5F-9266BEACD598";
+			paletteSet = new PaletteSet(Res_Strings.palette_name, "ESMT_SHOW_PALETTESET", new Guid(paletteId));
 
 			paletteCommandsVM = new PaletteCommandsViewModel(cadCommandLine, preferencesRepository.GetPreferences().Location);
 			var paletteCommands = new PaletteCommands(paletteCommandsVM, isDarkTheme, environment.CadName);

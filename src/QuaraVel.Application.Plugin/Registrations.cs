@@ -93,8 +93,8 @@ namespace QuaraVel.Application.Plugin
         }
         /// <summary>
         /// Resources sit two levels above the assembly folder. For an assembly in X\a\b, this gives
-        /// X\Resources. Configuration goes to the temp folder, and to Resources only when the temp
-        /// folder cannot be written.
+        /// X\Resources. The main database goes to the temp folder, and to Resources only when the
+        /// temp folder cannot be written.
         /// </summary>
         private PluginEnvironment CreatePluginEnvironment(Ninject.Activation.IContext context)
         {
@@ -102,14 +102,14 @@ namespace QuaraVel.Application.Plugin
             var parentDir = Directory.GetParent(Directory.GetParent(dirName)!.ToString());
             var resourcesDir = Path.Combine(parentDir!.ToString(), "Resources");
             const string platformName = "AutoCAD";
-            var configDir = Path.GetTempPath();
-            if (!IsDirectoryWritable(configDir))
+            var mainDbFolder = Path.GetTempPath();
+            if (!IsDirectoryWritable(mainDbFolder))
             {
-                configDir = resourcesDir;
+                mainDbFolder = resourcesDir;
             }
 
 
-            return new PluginEnvironment(platformName, resourcesDir, configDir);
+            return new PluginEnvironment(platformName, resourcesDir, mainDbFolder);
         }
         /// <summary>
         /// Probes the folder by creating a randomly named file that is deleted when closed. Any
