@@ -10,10 +10,10 @@ namespace QuaraVel.Application.Services {
     using Resources;
     using System.Collections;
     public class BomReportGenerator {
-        public BomReportGenerator(IObjectTypeRepository typesOfObjectsRepository, HeadingRepository headingRepository, PartFactory partRepository, IPreferencesRepository preferencesRepository, PricelistRepository pricelistRepository, PartsPricesRepository partsPricesRepository, [Named("conductor")] IRounding rounding, [Named("part")] IRounding roundingForParts) {
+        public BomReportGenerator(IObjectTypeRepository typesOfObjectsRepository, HeadingRepository headingRepository, PartFactory partFactory, IPreferencesRepository preferencesRepository, PricelistRepository pricelistRepository, PartsPricesRepository partsPricesRepository, [Named("conductor")] IRounding rounding, [Named("part")] IRounding roundingForParts) {
             this.typesOfObjectsRepository = typesOfObjectsRepository;
             this.headingRepository = headingRepository;
-            this.partRepository = partRepository;
+            this.partFactory = partFactory;
             this.preferencesRepository = preferencesRepository;
             this.pricelistRepository = pricelistRepository;
             this.partsPricesRepository = partsPricesRepository;
@@ -78,7 +78,7 @@ namespace QuaraVel.Application.Services {
                 BOMResult.Add(CreateHeadingBomRowDTO(headingNumH1.ToString(), headingH1.Key.Name, RowStyle.Header));
                 var headingGroup = new Dictionary<HeadingMainDB, List<Part>>();
                 foreach (var partCm in headingH1.Value) {
-                    var part = partRepository.GetPart(partCm);
+                    var part = partFactory.GetPart(partCm);
                     var heading = headingRepository.GetHeading(part.Id_default_heading);
                     var parts = headingGroup.FirstOrDefault(n => n.Key.Id == heading.Id);
                     List<Part> partsInHeading;
@@ -142,7 +142,7 @@ namespace QuaraVel.Application.Services {
             var parts2 = new List<Part>();
 
             foreach (var item in parts) {
-                parts2.Add(partRepository.GetPart(item));
+                parts2.Add(partFactory.GetPart(item));
             }
             var naturalComparator = new NaturalComparator();
 
@@ -215,7 +215,7 @@ namespace QuaraVel.Application.Services {
         public string BomAsPlainText(StructureCadModel structure) {
             var plainText = string.Empty;
             foreach (var pcm in structure.Parts) {
-                var p = partRepository.GetPart(pcm);
+                var p = partFactory.GetPart(pcm);
                 if (p.UseInTheBOM) {
                     if (!string.IsNullOrWhiteSpace(plainText))
                         plainText += Environment.NewLine;
@@ -227,7 +227,7 @@ namespace QuaraVel.Application.Services {
 
         private readonly IObjectTypeRepository typesOfObjectsRepository;
         private readonly HeadingRepository headingRepository;
-        private readonly PartFactory partRepository;
+        private readonly PartFactory partFactory;
         private readonly IPreferencesRepository preferencesRepository;
         private readonly PricelistRepository pricelistRepository;
         private readonly PartsPricesRepository partsPricesRepository;

@@ -74,11 +74,11 @@ namespace QuaraVel.Application.Services
 
         public double CalculateUnderlayerVolume(TrenchCadModel trench)
         {
-            double diggingBy1M = CalculateUnderlayerVolume_1m(trench);
+            double underlayerBy1M = CalculateUnderlayerVolume_1m(trench);
 
             double length = CalculateLength(trench);
 
-            return diggingBy1M * length;
+            return underlayerBy1M * length;
         }
 
         public double CalculateBackfilling(TrenchCadModel trench)

@@ -82,26 +82,26 @@ namespace QuaraVel.Infrastructure.DataAccess
             }
             structure.ObjectType = type;
 
-            var temp_parts = new ObservableCollection<Part>();
+            var mergedParts = new ObservableCollection<Part>();
             // Parts with the same Id are merged into one entry whose Quantity is the sum, so two
             // entries for one Id with quantities 2 and 3 become one part with 5. The merged entry
             // keeps the IsOn and Comment of the first occurrence.
-            foreach (PartCadModel exeption_part in model.Parts)
+            foreach (PartCadModel modelPart in model.Parts)
             {
-                var part = partFactory.GetPart(exeption_part.Id, exeption_part.Quantity, exeption_part.IsOn, exeption_part.Comment);
-                if (temp_parts.Where(n => n.Id == part.Id).Any())
+                var part = partFactory.GetPart(modelPart.Id, modelPart.Quantity, modelPart.IsOn, modelPart.Comment);
+                if (mergedParts.Where(n => n.Id == part.Id).Any())
                 {
-                    temp_parts.Where(n => n.Id == part.Id).First().Quantity += part.Quantity;
+                    mergedParts.Where(n => n.Id == part.Id).First().Quantity += part.Quantity;
                 }
                 else
                 {
-                    temp_parts.Add(part);
+                    mergedParts.Add(part);
                 }
             }
             // The second OrderBy replaces the first as the primary key, so parts are ordered by
             // TargetHeaderOrder and, because LINQ sorting is stable, by Id within each header
             // order. Using ThenBy would invert this.
-            foreach (var p in temp_parts.OrderBy(n => n.Id).OrderBy(n => n.TargetHeaderOrder))
+            foreach (var p in mergedParts.OrderBy(n => n.Id).OrderBy(n => n.TargetHeaderOrder))
             {
                 structure.Parts.Add(p);
             }
@@ -110,9 +110,9 @@ namespace QuaraVel.Infrastructure.DataAccess
             // structure keeps only what its constructor put in Works.
             if (fillWorks)
             {
-                foreach (var exeption_work in model.Works)
+                foreach (var modelWork in model.Works)
                 {
-                    var work = workFactory.GetWork(exeption_work.Id, exeption_work.Quantity, exeption_work.IsOn);
+                    var work = workFactory.GetWork(modelWork.Id, modelWork.Quantity, modelWork.IsOn);
                     structure.Works.Add(work);
                 }
             }
@@ -151,7 +151,7 @@ namespace QuaraVel.Infrastructure.DataAccess
 
             foreach (var item in fullListOfParts)
             {
-                var exeption_part = new PartCadModel
+                var modelPart = new PartCadModel
                 {
                     Id = item.PartId,
                     Formula = item.Quantity.ToString(CultureInfo.GetCultureInfo("en-US")),
@@ -162,14 +162,14 @@ namespace QuaraVel.Infrastructure.DataAccess
                 // Duplicate bill rows for one part are summed into the first model part. Its
                 // Formula still holds only the first row's quantity, so rows of 1.5 and 2 give
                 // Quantity 3.5 but Formula "1.5".
-                var sameStructures = model.Parts.FirstOrDefault(n => n.Id == exeption_part.Id);
+                var sameStructures = model.Parts.FirstOrDefault(n => n.Id == modelPart.Id);
                 if (sameStructures != null)
                 {
-                    sameStructures.Quantity += exeption_part.Quantity;
+                    sameStructures.Quantity += modelPart.Quantity;
                 }
                 else
                 {
-                    model.Parts.Add(exeption_part);
+                    model.Parts.Add(modelPart);
                 }
             }
             return model;
