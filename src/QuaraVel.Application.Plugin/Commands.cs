@@ -266,7 +266,7 @@ namespace QuaraVel.Application.Plugin
                 // Each target is saved and reported on its own, so a cancel later on leaves the
                 // earlier targets changed.
                 cadUtils.SaveDwgObjectToDwg(target);
-                cadCommandLine.WriteMessage(string.Format(Res_Strings.ed_CopyOK, target.Handle.ToString()));
+                cadCommandLine.WriteMessage(string.Format(Res_Strings.ed_CopyOK, target.Handle));
             }
         }
         private void CopyConductor(ObjectId templateId)
@@ -315,7 +315,7 @@ namespace QuaraVel.Application.Plugin
                 if (matchVM.CopyColor) ColorUtils.SetEntityColor(obj, templateColor);
                 if (matchVM.CopyLineWeight) PolylineUtils.SetLineWeight(obj, templateLineWeight);
                 if (matchVM.CopyLineType) PolylineUtils.SetLineType(obj, templateLineType.name, templateLineType.scale);
-                cadCommandLine.WriteMessage(string.Format(Res_Strings.ed_CopyOK, templateCadModel.Handle.ToString()));
+                cadCommandLine.WriteMessage(string.Format(Res_Strings.ed_CopyOK, templateCadModel.Handle));
             }
         }
         private void CopyTrench(ObjectId templateId)
@@ -354,7 +354,7 @@ namespace QuaraVel.Application.Plugin
                 if (matchVM.CopyColor) ColorUtils.SetEntityColor(obj, templateColor);
                 if (matchVM.CopyLineWeight) PolylineUtils.SetLineWeight(obj, templateLineWeight);
                 if (matchVM.CopyLineType) PolylineUtils.SetLineType(obj, templateLineType.name, templateLineType.scale);
-                cadCommandLine.WriteMessage(string.Format(Res_Strings.ed_CopyOK, templateCadModel.Handle.ToString()));
+                cadCommandLine.WriteMessage(string.Format(Res_Strings.ed_CopyOK, templateCadModel.Handle));
             }
         }
 
@@ -420,7 +420,7 @@ namespace QuaraVel.Application.Plugin
                 if (matchVM.CopyLineType && templateLineType.HasValue &&
                     templateCadObjectType == CadObjectType.Polyline && selectedType.cadObjectType == CadObjectType.Polyline)
                     PolylineUtils.SetLineType(obj, templateLineType.Value.name, templateLineType.Value.scale);
-                cadCommandLine.WriteMessage(string.Format(Res_Strings.ed_CopyOK, target.Handle.ToString()));
+                cadCommandLine.WriteMessage(string.Format(Res_Strings.ed_CopyOK, target.Handle));
             }
         }
 
@@ -473,7 +473,7 @@ namespace QuaraVel.Application.Plugin
         [CommandMethod("ESMT_MYMLEADER")]
         public void MultiLeaderCommand()
         {
-            WrapMethod(new Action(CreateMultiLeader));
+            WrapMethod(CreateMultiLeader);
         }
 
         private void CreateMultiLeader()

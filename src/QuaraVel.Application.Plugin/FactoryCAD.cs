@@ -246,8 +246,7 @@ namespace QuaraVel.Application.Plugin
         throw new Exception();
       }
       var polylineLength = cadUtils.GetPolylineLength(id);
-      var result = new ConductorCadModel(xml_element, id.Handle.ToString(), polylineLength);
-      return result;
+      return new ConductorCadModel(xml_element, id.Handle.ToString(), polylineLength);
     }
 
     public TrenchCadModel CreateTrenchCadModel(ObjectId id)
@@ -258,8 +257,7 @@ namespace QuaraVel.Application.Plugin
         throw new Exception();
       }
       var polylineLength = cadUtils.GetPolylineLength(id);
-      var result = new TrenchCadModel(xml_element, id.Handle.ToString(), polylineLength);
-      return result;
+      return new TrenchCadModel(xml_element, id.Handle.ToString(), polylineLength);
     }
 
     public LinearObjCadModel CreateLinearObjCadModel(ObjectId id)
@@ -270,8 +268,7 @@ namespace QuaraVel.Application.Plugin
         throw new Exception();
       }
       var polylineLength = cadUtils.GetPolylineLength(id);
-      var result = new LinearObjCadModel(xml_element, id.Handle.ToString(), polylineLength); 
-      return result;
+      return new LinearObjCadModel(xml_element, id.Handle.ToString(), polylineLength);
     }
   }
 }

@@ -80,7 +80,7 @@ namespace QuaraVel.Application.Plugin
                 AllowNone = false
             };
             PromptDoubleResult res = editor.GetDouble(p);
-            return ((res.Status != PromptStatus.OK) ? null : new double?(res.Value));
+            return ((res.Status != PromptStatus.OK) ? null : res.Value);
         }
     }
 }

@@ -8,7 +8,7 @@ namespace QuaraVel.Application.Plugin
         {
             // No owner window is given to the dialog service. A dialog can be shown only for a
             // view model registered here; each view model maps to exactly one window type.
-            var dialogService = new DialogService((System.Windows.Window)null);
+            var dialogService = new DialogService(null);
             dialogService.Register<MatchPropsVM, MatchPropsWindow>();
             dialogService.Register<MatchPropsPolyVM, MatchPropsPolyWindow>();
             dialogService.Register<MatchPropsLinearObjectVM, MatchPropsLinearObjectWindow>();

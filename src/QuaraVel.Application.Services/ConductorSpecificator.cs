@@ -53,14 +53,12 @@ namespace QuaraVel.Application.Services
             double bufPercent = 1 + conductor.AdditionalPercent / 100.0;
             // Only factors that change the result are written. Plan 100, multiplier 2, 10 % and +5
             // give "100·2·1.1+5 = 225 <meter unit>;". The total is the rounded length.
-            string Comment = string.Format("{0}", planLength)
+            return string.Format("{0}", planLength)
                            + (conductor.Multiplier != 1 ? string.Format("·{0}", conductor.Multiplier) : string.Empty)
                            + (bufPercent != 1 ? string.Format("·{0}", bufPercent) : string.Empty)
                            + (conductor.AdditionalLength1 != 0 ? string.Format("+{0}", conductor.AdditionalLength1) : string.Empty)
                            + (conductor.AdditionalLength2 != 0 ? string.Format("+{0}", conductor.AdditionalLength2) : string.Empty)
                            + string.Format(" = {0} {1};", conductorLength, Res_Strings.units_meter);
-
-            return Comment;
         }
 
         private List<PartCadModel> GetAllExtraParts(ConductorCadModel conductor, double length)

@@ -92,14 +92,12 @@ namespace QuaraVel.Application.Services
 
         public double CalculateDigging_1m(TrenchCadModel trench)
         {
-            var digging_1m = GetAreaOfTrapezium(trench.Width, trench.Depth, trench.TiltAngle);
-            return digging_1m;
+            return GetAreaOfTrapezium(trench.Width, trench.Depth, trench.TiltAngle);
         }
 
         public double CalculateUnderlayerVolume_1m(TrenchCadModel trench)
         {
-            var underLayer_1m = GetAreaOfTrapezium(trench.Width, trench.UnderllayerThickness, trench.TiltAngle);
-            return underLayer_1m;
+            return GetAreaOfTrapezium(trench.Width, trench.UnderllayerThickness, trench.TiltAngle);
         }
 
         /// <summary>

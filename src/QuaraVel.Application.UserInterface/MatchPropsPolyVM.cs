@@ -142,7 +142,7 @@ namespace QuaraVel.Application.UserInterface
             var cbList = new[] {CopyLayer, CopyColor, CopyLineWeight, CopyLineType};
 
             //if unique state wont be one       {false false,}==1 or {true, true,}==1
-            return cbList.Distinct().Count() != 1 ? (bool?) null : CopyLayer; // if unified return unified state
+            return cbList.Distinct().Count() != 1 ? null : CopyLayer; // if unified return unified state
         }
         #endregion
     }

@@ -53,8 +53,7 @@ namespace QuaraVel.Core.Entities
 
             // Only with fewer than two X values can all four values stay 0; this then divides 0
             // by 0, giving NaN.
-            var result = y0 + ((y1 - y0) * (x - x0)) / (x1 - x0);
-            return result;
+            return y0 + ((y1 - y0) * (x - x0)) / (x1 - x0);
         }
 
         public static double Asinh(double x)
@@ -84,8 +83,7 @@ namespace QuaraVel.Core.Entities
 
             // Example: (Y 0, Z 10) and (Y 10, Z 20) at y 5 give Z 15.
             var zCalc = (y - x1) * (y2 - y1) / (x2 - x1) + y1;
-            var resul = new SimplePoint3D(0, y, zCalc);
-            return resul;
+            return new SimplePoint3D(0, y, zCalc);
         }
     }
 }

@@ -270,7 +270,7 @@ namespace QuaraVel.Core.Entities
         {
             // MemberwiseClone copies fields one to one. Every field declared here is a string or a
             // value type, so later assignments on the clone leave the original unchanged.
-            return (Preferences)MemberwiseClone();
+            return MemberwiseClone();
         }
 
 

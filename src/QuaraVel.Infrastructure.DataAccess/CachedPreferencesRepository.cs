@@ -108,7 +108,7 @@ namespace QuaraVel.Infrastructure.DataAccess
                 SchemeSpanRoundingMode = -1,
                 ReportRoundingMode = (int)MidpointRounding.AwayFromZero,
                 WriteCommentsToBOM = true,
-                BlockScaleFactor = 1.0f,
+                BlockScaleFactor = 1.0,
                 SortBomByDescription = false
             };
         }

@@ -66,8 +66,7 @@ namespace QuaraVel.Infrastructure.DataAccess
             }
 
             // The connection is returned unopened; the caller opens and disposes it.
-            var conn = new SQLiteConnection(connectionString);
-            return conn;
+            return new SQLiteConnection(connectionString);
         }
     }
 }

@@ -27,8 +27,7 @@ namespace QuaraVel.Infrastructure.DataAccess
                 // Missing user database is reported with a localized message and the path.
                 throw new System.IO.FileNotFoundException(Resources.Res_Strings.err_userdbFileNotFound, filePath);
             }
-            var conn = new SQLiteConnection(connectionString);
-            return conn;
+            return new SQLiteConnection(connectionString);
         }
         public void MigrateUp()
         {

@@ -315,7 +315,7 @@ namespace QuaraVel.Infrastructure.FileIO
 
             // Density is held in kg/m³ and shown in g/cm³ (÷1000). The angle φ is held in radians
             // and shown in degrees.
-            WriteLn($"ρ = {env.ρ / (double)1000} г/см³ \t- Плотность льда.");
+            WriteLn($"ρ = {env.ρ / 1000} г/см³ \t- Плотность льда.");
             WriteLn($"g = {env.g} м/с² \t- Ускорение свободного падения.");
             WriteLn($"φ = {env.φ * 180 / Math.PI}°\t\t- Угол между направлением ветра и осью ВЛ.");
 

@@ -29,8 +29,7 @@ namespace QuaraVel.Infrastructure.FileIO
             using (var fileStream = File.OpenRead(filePath))
             {
                 var serializer = new XmlSerializer(typeof(T));
-                var serializedObj = (T) serializer.Deserialize(fileStream);
-                return serializedObj;
+                return (T) serializer.Deserialize(fileStream);
             }
         }
     }
