@@ -43,7 +43,7 @@ namespace QuaraVel.Application.Plugin
             //создаем заголовок таблицы и 9 столбцов и 1 строку
 
             cadTable.InsertRows(0, 25, 1);
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < widths.Length; i++)
             {
                 cadTable.InsertColumns(i, widths[i], 1);
                 cadTable.Cells[0, i].TextString = headers[i];

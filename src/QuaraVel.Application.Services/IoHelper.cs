@@ -112,7 +112,7 @@ namespace QuaraVel.Application.Services {
             request.Method = "POST";
             request.Timeout = 100000;
             request.ContentType = "application/x-www-form-urlencoded";
-            byte[] sentData = Encoding.GetEncoding(65001).GetBytes(Data);
+            byte[] sentData = Encoding.UTF8.GetBytes(Data);
             request.ContentLength = sentData.Length;
             Stream sendStream;
             try {

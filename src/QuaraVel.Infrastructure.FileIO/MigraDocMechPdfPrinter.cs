@@ -721,19 +721,19 @@ namespace QuaraVel.Infrastructure.FileIO
                 {
                     // Sags are shown with exactly two decimals, so for example 1.5 is printed as
                     // "1.50".
-                    row.Cells[9].AddParagraph($"{Math.Round(result.States_pue.Find(n => n.ModeName == "tmin").f, 2).ToString("0.00")}");
+                    row.Cells[9].AddParagraph($"{Math.Round(result.States_pue.Find(n => n.ModeName == "tmin").f, PR).ToString("0.00")}");
 
                     int i = 0;
                     foreach (var state in result.States_mounting)
                     {
                         // Mounting values start at cols1 + 2. This is the column after the tmin
                         // column, and it lines up with the header loop that starts at index 10.
-                        row.Cells[i + cols1 + 2].AddParagraph($"{Math.Round(state.f, 2).ToString("0.00")}");
+                        row.Cells[i + cols1 + 2].AddParagraph($"{Math.Round(state.f, PR).ToString("0.00")}");
                         i++;
                     }
 
-                    row.Cells[columns - 2].AddParagraph($"{Math.Round(result.States_pue.Find(n => n.ModeName == "tmax").f, 2).ToString("0.00")}");
-                    row.Cells[columns - 1].AddParagraph($"{Math.Round(result.States_pue.Find(n => n.ModeName == "(-5)Г").f, 2).ToString("0.00")}");
+                    row.Cells[columns - 2].AddParagraph($"{Math.Round(result.States_pue.Find(n => n.ModeName == "tmax").f, PR).ToString("0.00")}");
+                    row.Cells[columns - 1].AddParagraph($"{Math.Round(result.States_pue.Find(n => n.ModeName == "(-5)Г").f, PR).ToString("0.00")}");
                 }
                 else
                 {
