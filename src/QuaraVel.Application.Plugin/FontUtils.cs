@@ -5,8 +5,8 @@ namespace QuaraVel.Application.Plugin
     public static class FontUtils
     {
         /// <summary>
-        /// Typeface of the drawing's current text style (the same reading as the older
-        /// ExportToAutoCAD.GetCurrentFont); nothing is modified, so nothing is committed.
+        /// Typeface of the drawing's current text style; nothing is modified, so nothing is
+        /// committed.
         /// </summary>
         public static string GetCurrentFont()
         {
