@@ -25,6 +25,7 @@ namespace QuaraVel.Core.Entities
         private double sandLlayer;
         private int tiltAngle;
         private bool isStandard;
+        private string headingUserValue = string.Empty;
 
         /// <summary>
         /// Plain auto-property with no change notification; the constructor starts it as an empty
@@ -197,6 +198,20 @@ namespace QuaraVel.Core.Entities
             {
                 sandLlayer = value;
                 OnPropertyChanged("SandLlayer");
+            }
+        }
+
+        public string HeadingUserValue
+        {
+            get
+            {
+                return headingUserValue;
+            }
+
+            set
+            {
+                headingUserValue = value;
+                OnPropertyChanged("HeadingUserValue");
             }
         }
 

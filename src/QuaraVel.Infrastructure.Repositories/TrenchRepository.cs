@@ -82,6 +82,7 @@ namespace QuaraVel.Infrastructure.Repositories
                                  Handle = trenchCadModel.Handle,
                                  Name = trenchCadModel.Name,
                                  Number = trenchCadModel.Number,
+                                 HeadingUserValue = trenchCadModel.HeadingUserValue,
                                  Length_dwg = trenchCadModel.Length_dwg,
                                  Length_redef = trenchCadModel.Length_redef,
                                  UseRedefLength = trenchCadModel.UseRedefLength,
